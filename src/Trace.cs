@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Trace
+{
+    public static void Log(string message)
+    {
+        Debug.Log(message);
+    }
+}
