@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -214,7 +215,7 @@ public static class Commands
     static void Show(TextWriter o)
     {
         o.WriteLine("coins " + UserData.Instance.coins + "  points " + Scene.Top.GetPoints() + "  level " + UserData.Instance.level
-            + "  time " + Time.time.ToString("0.0", Inv));
+            + "  time " + Time.time.ToString("0.0", Inv) + "  " + Lang.LANGUAGE_DEFAULT);
         foreach (Transform panel in Children(Scene.Canvas.transform))
         {
             if (!panel.gameObject.activeSelf)
@@ -274,7 +275,7 @@ public static class Commands
             Toggle toggle = child.GetComponent<Toggle>();
             if (text != null && !string.IsNullOrEmpty(text.text))
             {
-                lines.Add(p + ": " + text.text.Replace("\n", " | "));
+                lines.Add(p + ": " + Regex.Replace(text.text, "<[^>]*>", string.Empty).Replace("\n", " | "));
             }
             if (toggle != null)
             {
@@ -284,7 +285,7 @@ public static class Commands
             {
                 buttons.Add(p);
             }
-            else if (image != null && image.sprite != null && child.name.StartsWith("Gem"))
+            else if (image != null && image.sprite != null && (child.name.StartsWith("Gem") || child.GetComponent<LangImage>() != null))
             {
                 lines.Add(p + ": " + image.sprite.name);
             }
@@ -301,9 +302,13 @@ public static class Commands
         foreach (MapStage m in Scene.Map.stages)
         {
             List<string> parts = new List<string>();
-            if (m.door != null)
+            if (m.door != null && m.door.activeSelf)
             {
-                parts.Add(m.door.activeSelf ? "locked" : "open");
+                parts.Add(m.door.transform.Find("lock").gameObject.activeSelf ? "door locked" : "door");
+            }
+            if (m.doorDestroyed != null && m.doorDestroyed.activeSelf)
+            {
+                parts.Add("open");
             }
             if (m.guy.activeSelf)
             {
@@ -332,10 +337,15 @@ public static class Commands
     {
         o.WriteLine("clock " + Scene.Clock.timeCount + (Scene.Clock.isFrozen ? " frozen" : "")
             + "  mana " + Scene.Mana.mana + "/" + Scene.Mana.maxMana + (Scene.Mana.bubbleLabel.activeSelf ? " (bubble)" : "")
-            + "  freezer " + (Scene.Freezer.status ? "ready" : Scene.Freezer.state ? "on " + Scene.Freezer.timeCount : "charging")
+            + "  freezer " + (Scene.Freezer.status ? "ready" : Scene.Clock.isFrozen ? "freezing " + Scene.Freezer.timeCount : "charging")
             + (Scene.Freezer.bubbleLabel.activeSelf ? " (bubble)" : "")
             + "  tortoise " + (Scene.Tortoise.isFull ? "full" : (int)(100 * (1 - Scene.Tortoise.GetCountDownPercent())) + "%")
             + (Scene.Tortoise.bubbleLabel.activeSelf ? " (bubble)" : ""));
+        Transform ice = Field(Scene.Game, "iceFx") as Transform;
+        if (ice != null)
+        {
+            o.WriteLine("ice effect shown");
+        }
         object began = Field(Scene.Game, "gHintBegan");
         object ended = Field(Scene.Game, "gHintEnded");
         GameObject hint = Find("Game/Hint");

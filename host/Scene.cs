@@ -98,16 +98,18 @@ public static class Scene
         Mana.content = Make<SpriteRenderer>(Mana.transform, "Content");
         Mana.glow = Make<SpriteRenderer>(Mana.transform, "Glow", false);
         Mana.glowEmpty = Make<SpriteRenderer>(Mana.transform, "GlowEmpty", false);
+        Flash(Mana.glow.gameObject);
+        Flash(Mana.glowEmpty.gameObject);
         Mana.bottle = Make<SpriteRenderer>(Mana.transform, "Bottle");
         Mana.manaProgress = manaProgress;
-        Mana.bubbleLabel = Make(Mana.transform, "Bubble", false);
+        Mana.bubbleLabel = Flash(Make(Mana.transform, "Bubble", false));
 
         Freezer = Make<FreezerClass>(null, "Freezer");
         Freezer.transform.position = new Vector3(250f, -480f, -30f);
         Freezer.freezeProgress = freezeProgress;
         Freezer.freezeGlow = Make(Freezer.transform, "Glow", false);
         Freezer.handUI = Img(hud, "FreezerHand", "Hand", false);
-        Freezer.bubbleLabel = Make(Freezer.transform, "Bubble", false);
+        Freezer.bubbleLabel = Flash(Make(Freezer.transform, "Bubble", false));
         Tappable(Freezer.gameObject, Freezer.OnClickFreezer);
 
         Tortoise = Make<TortoiseClass>(null, "Tortoise", false);
@@ -120,7 +122,7 @@ public static class Scene
         Tortoise.turtleGlowRotation = Make(Tortoise.transform, "GlowRotation", false).transform;
         Make(Tortoise.turtleGlowRotation, "GlowEffect");
         Tortoise.turtleGlowStatic = Make(Tortoise.transform, "GlowStatic", false).transform;
-        Tortoise.bubbleLabel = Make(Tortoise.transform, "Bubble", false);
+        Tortoise.bubbleLabel = Flash(Make(Tortoise.transform, "Bubble", false));
         Tappable(Tortoise.gameObject, Tortoise.OnClickTortoise);
 
         Clock = Make<ClockClass>(null, "Clock");
@@ -355,14 +357,14 @@ public static class Scene
             Img(m.play.transform, "playAlone", "Map/PlayAlone");
             Map.stages[i] = m;
         }
-        Btn(t, "ButtonSettings", Map.OpenSettingPanel);
-        Btn(t, "ButtonCredits", Map.OpenCreditsPanel);
-        Btn(t, "ButtonMarket", () => Game.OnPanelMapMarket());
+        Label(Btn(t, "ButtonSettings", Map.OpenSettingPanel), "Settings", "Ajustes", "Configurações");
+        Label(Btn(t, "ButtonCredits", Map.OpenCreditsPanel), "Credits", "Créditos", "Créditos");
+        Label(Btn(t, "ButtonMarket", () => Game.OnPanelMapMarket()), "Market", "Mercado", "Mercado");
         Map.buttonMoreGames = Btn(t, "ButtonMoreGames", Map.OnButtonMoreGames).gameObject;
         Button help = Btn(t, "ButtonHelp", () => Game.OnForceTutorial());
         Map.helpAnimator = help.gameObject.AddComponent<Animator>();
-        Btn(t, "ButtonShare", () => Facebook.ExecFBInit());
-        Btn(t, "ButtonInvite", () => Facebook.ExecFBFriend());
+        Label(Btn(t, "ButtonShare", () => Facebook.ExecFBInit()), "Share", "Compartir", "Compartilhar");
+        Label(Btn(t, "ButtonInvite", () => Facebook.ExecFBFriend()), "Invite friends", "Invitar amigos", "Convidar amigos");
     }
 
     static void BuildSettings(PanelSettings s, GoogleAnalyticsV3 ga)
@@ -396,6 +398,8 @@ public static class Scene
         m.marketStarterPack = Item("StarterPack", m.OnStarterPackClicked, 0, "Starter pack", "Paquete inicial", "Pacote inicial");
         m.marketTurtleGolden = Item("TurtleGolden", m.OnTurtleGoldenClicked, 0, "Golden tortoise", "Tortuga dorada", "Tartaruga dourada");
         m.marketTurtleStone = Item("TurtleStone", null, 0, "Stone tortoise", "Tortuga de piedra", "Tartaruga de pedra");
+        m.marketTurtleStone.button.gameObject.SetActive(false);
+        m.marketTurtleStone.readyIcon.SetActive(true);
         m.marketManaBottle = Item("ManaBottle", m.OnMarketManaBottle, 5, "Mana bottle", "Botella de maná", "Garrafa de mana");
         m.marketStageTime = Item("StageTime", m.OnMarketStageTime, 5, "Stage time", "Tiempo de nivel", "Tempo de nível");
         m.marketTimeFreeze = Item("TimeFreeze", m.OnMarketTimeFreeze, 5, "Time freeze", "Congelar tiempo", "Congelar tempo");
@@ -549,6 +553,11 @@ public static class Scene
         return button;
     }
 
+    static void Label(Button button, string en, string es, string pt)
+    {
+        Txt(button.transform, "Label", en, es, pt);
+    }
+
     // A toggle with its "Off" look, calling its handler when it changes.
     static Toggle Tgl(Transform parent, string name, Action changed, bool on = true)
     {
@@ -585,6 +594,14 @@ public static class Scene
         }
     }
 
+    // A bubble or flash whose clip ends by hiding it, as its animation does in the editor.
+    static GameObject Flash(GameObject go)
+    {
+        go.AddComponent<Animator>().AddClip("", 1.5f, "OnFlashEnd");
+        go.AddComponent<FlashEnd>();
+        return go;
+    }
+
     static ProgressViewer Progress(Transform parent, string name)
     {
         ProgressViewer p = Make<ProgressViewer>(parent, name, false);
@@ -619,5 +636,14 @@ public static class Scene
     static Sprite[] LabelSprites(string language)
     {
         return Array.ConvertAll(LabelNames, n => new Sprite("Labels/" + language + "/" + n));
+    }
+}
+
+// The end of a bubble's or flash's clip: it hides the object.
+public class FlashEnd : MonoBehaviour
+{
+    void OnFlashEnd()
+    {
+        gameObject.SetActive(false);
     }
 }

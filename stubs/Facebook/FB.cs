@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK: a sign-in and social service; no network. A stand-in user (id "1000")
-// signs in; every call answers its callback at once with an FBResult built from the request, in the
+// signs in; every call answers its callback at once (a photo upload a second later) with an FBResult built from the request, in the
 // service's JSON form, and logs it.
 using System.Collections.Generic;
 using System.Linq;
@@ -76,6 +76,23 @@ public static class FB
         else
         {
             answer["data"] = new List<object>();
+        }
+        if (formData != null)
+        {
+            // An upload takes a while: its answer comes a second (30 frames) later.
+            int frames = 30;
+            System.Action tick = null;
+            tick = () =>
+            {
+                if (--frames > 0)
+                {
+                    return;
+                }
+                Engine.Ticking -= tick;
+                Answer("API(" + method + " " + query + ")", callback, Json.Serialize(answer));
+            };
+            Engine.Ticking += tick;
+            return;
         }
         Answer("API(" + method + " " + query + ")", callback, Json.Serialize(answer));
     }

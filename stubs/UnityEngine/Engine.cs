@@ -47,10 +47,7 @@ namespace UnityEngine
         }
 
         // While loading, new objects and components get no Awake/OnEnable.
-        public static void BeginLoad()
-        {
-            loading = true;
-        }
+        public static void BeginLoad() => loading = true;
 
         // Awake, then OnEnable, on every active object not yet awake, in creation order.
         public static void EndLoad()
@@ -335,7 +332,7 @@ namespace UnityEngine
         {
             if (!owner.gameObject.activeInHierarchy)
             {
-                Debug.Log("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.Log("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
             Routine r = new Routine { owner = owner, method = method };
@@ -466,10 +463,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time
-        {
-            get { return (float)Engine.now; }
-        }
+        public static float time => (float)Engine.now;
 
         public static float deltaTime { get; internal set; }
 

@@ -24,15 +24,9 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
+        public GameObject gameObject => this;
 
-        public bool activeSelf
-        {
-            get { return active; }
-        }
+        public bool activeSelf => active;
 
         public bool activeInHierarchy
         {
@@ -149,10 +143,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
 
-        public Transform transform
-        {
-            get { return gameObject.transform; }
-        }
+        public Transform transform => gameObject.transform;
 
         public override string name
         {
@@ -160,25 +151,13 @@ namespace UnityEngine
             set { gameObject.name = value; }
         }
 
-        public Renderer renderer
-        {
-            get { return GetComponent<Renderer>(); }
-        }
+        public Renderer renderer => GetComponent<Renderer>();
 
-        public Animation animation
-        {
-            get { return GetComponent<Animation>(); }
-        }
+        public Animation animation => GetComponent<Animation>();
 
-        public T GetComponent<T>()
-        {
-            return gameObject.GetComponent<T>();
-        }
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-        public Component GetComponent(string type)
-        {
-            return gameObject.GetComponent(type);
-        }
+        public Component GetComponent(string type) => gameObject.GetComponent(type);
     }
 
     // Lifecycle messages (Awake, OnEnable, Start, Update, OnDisable, OnGUI, OnDestroy) reach every Behaviour.
@@ -205,35 +184,17 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public void Invoke(string methodName, float time)
-        {
-            Engine.AddInvoke(this, methodName, time, 0f);
-        }
+        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, 0f);
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.AddInvoke(this, methodName, time, repeatRate);
-        }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
 
-        public void CancelInvoke()
-        {
-            Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
-        }
+        public void CancelInvoke() => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
 
-        public void CancelInvoke(string methodName)
-        {
-            Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
-        }
+        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
 
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName);
-        }
+        public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName);
 
-        public Coroutine StartCoroutine(IEnumerator routine)
-        {
-            return Engine.StartRoutine(this, routine, null);
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine, null);
 
         // Runs the method of that name (with one parameter taking value, or none) as a coroutine.
         public Coroutine StartCoroutine(string methodName, object value = null)
@@ -294,15 +255,9 @@ namespace UnityEngine
     {
         public abstract bool keepWaiting { get; }
 
-        public object Current
-        {
-            get { return null; }
-        }
+        public object Current => null;
 
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
+        public bool MoveNext() => keepWaiting;
 
         public void Reset()
         {

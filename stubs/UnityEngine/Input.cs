@@ -16,43 +16,22 @@ namespace UnityEngine
 
         public static bool multiTouchEnabled { get; set; }
 
-        public static int touchCount
-        {
-            get { return touches == null ? 0 : touches.Length; }
-        }
+        public static int touchCount => touches == null ? 0 : touches.Length;
 
         // GetMouseButtonDown(button) is true during the next frame.
-        public static void PressMouse(int button)
-        {
-            buttonsDown.Add(button);
-        }
+        public static void PressMouse(int button) => buttonsDown.Add(button);
 
         // GetMouseButtonUp(button) is true during the next frame.
-        public static void ReleaseMouse(int button)
-        {
-            buttonsUp.Add(button);
-        }
+        public static void ReleaseMouse(int button) => buttonsUp.Add(button);
 
         // GetKeyDown(key) is true during the next frame.
-        public static void PressKey(KeyCode key)
-        {
-            keysDown.Add(key);
-        }
+        public static void PressKey(KeyCode key) => keysDown.Add(key);
 
-        public static bool GetMouseButtonDown(int button)
-        {
-            return buttonsDown.Contains(button);
-        }
+        public static bool GetMouseButtonDown(int button) => buttonsDown.Contains(button);
 
-        public static bool GetMouseButtonUp(int button)
-        {
-            return buttonsUp.Contains(button);
-        }
+        public static bool GetMouseButtonUp(int button) => buttonsUp.Contains(button);
 
-        public static bool GetKeyDown(KeyCode key)
-        {
-            return keysDown.Contains(key);
-        }
+        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
         internal static void EndFrame()
         {

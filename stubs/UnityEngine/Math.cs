@@ -16,35 +16,11 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static implicit operator Vector3(Vector2 v)
-        {
-            return new Vector3(v.x, v.y, 0f);
-        }
+        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
 
-        public static implicit operator Vector2(Vector3 v)
-        {
-            return new Vector2(v.x, v.y);
-        }
+        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 
-        public static Vector2 operator +(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x + b.x, a.y + b.y);
-        }
-
-        public static Vector2 operator -(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x - b.x, a.y - b.y);
-        }
-
-        public static Vector2 operator *(Vector2 a, float d)
-        {
-            return new Vector2(a.x * d, a.y * d);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
-        }
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
     }
 
     public struct Vector3
@@ -60,55 +36,21 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public static Vector3 zero
-        {
-            get { return new Vector3(0f, 0f, 0f); }
-        }
+        public static Vector3 zero => new Vector3(0f, 0f, 0f);
 
-        public static Vector3 one
-        {
-            get { return new Vector3(1f, 1f, 1f); }
-        }
+        public static Vector3 one => new Vector3(1f, 1f, 1f);
 
-        internal float sqrMagnitude
-        {
-            get { return x * x + y * y + z * z; }
-        }
+        internal float sqrMagnitude => x * x + y * y + z * z;
 
-        public static Vector3 operator +(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-        }
+        public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 
-        public static Vector3 operator -(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        }
+        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 
-        public static Vector3 operator -(Vector3 a)
-        {
-            return new Vector3(-a.x, -a.y, -a.z);
-        }
+        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 
-        public static Vector3 operator *(Vector3 a, float d)
-        {
-            return new Vector3(a.x * d, a.y * d, a.z * d);
-        }
+        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 
-        public static Vector3 operator *(float d, Vector3 a)
-        {
-            return a * d;
-        }
-
-        public static Vector3 operator /(Vector3 a, float d)
-        {
-            return new Vector3(a.x / d, a.y / d, a.z / d);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
-        }
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
     }
 
     public struct Quaternion
@@ -126,21 +68,12 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public static Quaternion identity
-        {
-            get { return new Quaternion(0f, 0f, 0f, 1f); }
-        }
+        public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
         // Rotates z degrees around z, then x around x, then y around y (Unity's order).
-        public static Quaternion Euler(float x, float y, float z)
-        {
-            return Axis(0, 1, 0, y) * Axis(1, 0, 0, x) * Axis(0, 0, 1, z);
-        }
+        public static Quaternion Euler(float x, float y, float z) => Axis(0, 1, 0, y) * Axis(1, 0, 0, x) * Axis(0, 0, 1, z);
 
-        public static Quaternion Euler(Vector3 euler)
-        {
-            return Euler(euler.x, euler.y, euler.z);
-        }
+        public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
         // Angles in 0..360, read back from the rotation matrix.
         public Vector3 eulerAngles
@@ -182,15 +115,9 @@ namespace UnityEngine
             return v + t * q.w + Cross(u, t);
         }
 
-        internal static Quaternion Inverse(Quaternion q)
-        {
-            return new Quaternion(-q.x, -q.y, -q.z, q.w);
-        }
+        internal static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
-        internal static float Dot(Quaternion a, Quaternion b)
-        {
-            return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        }
+        internal static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
         internal Quaternion Normalized()
         {
@@ -205,10 +132,7 @@ namespace UnityEngine
             return new Quaternion(ax * s, ay * s, az * s, (float)Math.Cos(half));
         }
 
-        static Vector3 Cross(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        }
+        static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 
         static float Degrees(double radians)
         {
@@ -241,15 +165,9 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public static Color red
-        {
-            get { return new Color(1f, 0f, 0f, 1f); }
-        }
+        public static Color red => new Color(1f, 0f, 0f, 1f);
 
-        public static Color white
-        {
-            get { return new Color(1f, 1f, 1f, 1f); }
-        }
+        public static Color white => new Color(1f, 1f, 1f, 1f);
     }
 
     public struct Rect
@@ -270,50 +188,26 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public static float Atan(float f)
-        {
-            return (float)Math.Atan(f);
-        }
+        public static float Atan(float f) => (float)Math.Atan(f);
 
-        public static int Max(int a, int b)
-        {
-            return Math.Max(a, b);
-        }
+        public static int Max(int a, int b) => Math.Max(a, b);
 
-        public static int Abs(int value)
-        {
-            return Math.Abs(value);
-        }
+        public static int Abs(int value) => Math.Abs(value);
 
-        public static int CeilToInt(float f)
-        {
-            return (int)Math.Ceiling(f);
-        }
+        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 
-        public static float Clamp01(float value)
-        {
-            return value < 0f ? 0f : value > 1f ? 1f : value;
-        }
+        public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
     }
 
     public static class Random
     {
         static System.Random random = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            random = new System.Random(seed);
-        }
+        public static void InitState(int seed) => random = new System.Random(seed);
 
         // min included, max excluded (max itself when max <= min).
-        public static int Range(int min, int max)
-        {
-            return max <= min ? min : random.Next(min, max);
-        }
+        public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
 
-        public static float Range(float min, float max)
-        {
-            return min + (float)random.NextDouble() * (max - min);
-        }
+        public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
     }
 }

@@ -13,10 +13,7 @@ namespace UnityEngine
 
         public virtual string name { get; set; }
 
-        public static implicit operator bool(Object o)
-        {
-            return (object)o != null && !o.destroyed;
-        }
+        public static implicit operator bool(Object o) => (object)o != null && !o.destroyed;
 
         public static bool operator ==(Object a, Object b)
         {
@@ -29,25 +26,13 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
 
-        public static bool operator !=(Object a, Object b)
-        {
-            return !(a == b);
-        }
+        public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public override bool Equals(object other)
-        {
-            return ReferenceEquals(this, other);
-        }
+        public override bool Equals(object other) => ReferenceEquals(this, other);
 
-        public override int GetHashCode()
-        {
-            return base.GetHashCode();
-        }
+        public override int GetHashCode() => base.GetHashCode();
 
-        public override string ToString()
-        {
-            return destroyed ? "null" : name + " (" + GetType().FullName + ")";
-        }
+        public override string ToString() => destroyed ? "null" : name + " (" + GetType().FullName + ")";
 
         // Copies the whole GameObject tree of the original (a GameObject, or a component's GameObject)
         // with every component; fields are copied and references into the copied tree point at the copies.
@@ -86,10 +71,7 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.DestroyNow(obj);
-        }
+        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
         static GameObject CloneTree(GameObject source, Dictionary<object, Object> map)
         {
@@ -139,10 +121,7 @@ namespace UnityEngine
             }
         }
 
-        static bool IsList(Type t)
-        {
-            return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
-        }
+        static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
 
         static object Remap(object v, Dictionary<object, Object> map)
         {

@@ -34,10 +34,7 @@ namespace UnityEngine
             set { chosen = value; }
         }
 
-        float aspect
-        {
-            get { return (float)Screen.width / Screen.height; }
-        }
+        float aspect => (float)Screen.width / Screen.height;
 
         public Ray ScreenPointToRay(Vector3 position)
         {
@@ -89,10 +86,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo);
-        }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray.origin, ray.direction, out hitInfo);
 
         // The nearest enabled BoxCollider on an active object along the ray.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)

@@ -27,10 +27,7 @@ namespace UnityEngine
         }
 
         // The registered asset, or a blank texture named after the path.
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
+        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static T Load<T>(string path) where T : Object
         {
@@ -62,10 +59,7 @@ namespace UnityEngine
             return blank;
         }
 
-        internal static void Clear()
-        {
-            assets.Clear();
-        }
+        internal static void Clear() => assets.Clear();
     }
 
     // Typed values, one "key<TAB>type+value" line each (backslash escapes), written on every change.
@@ -90,10 +84,7 @@ namespace UnityEngine
             return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture);
         }
 
-        public static void SetInt(string key, int value)
-        {
-            Set(key, "i" + value.ToString(CultureInfo.InvariantCulture));
-        }
+        public static void SetInt(string key, int value) => Set(key, "i" + value.ToString(CultureInfo.InvariantCulture));
 
         public static float GetFloat(string key, float defaultValue = 0f)
         {
@@ -101,25 +92,13 @@ namespace UnityEngine
             return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture);
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, "f" + value.ToString("R", CultureInfo.InvariantCulture));
-        }
+        public static void SetFloat(string key, float value) => Set(key, "f" + value.ToString("R", CultureInfo.InvariantCulture));
 
-        public static string GetString(string key, string defaultValue = "")
-        {
-            return Get(key, 's') ?? defaultValue;
-        }
+        public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
 
-        public static void SetString(string key, string value)
-        {
-            Set(key, "s" + value);
-        }
+        public static void SetString(string key, string value) => Set(key, "s" + value);
 
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
+        public static bool HasKey(string key) => Values.ContainsKey(key);
 
         public static void DeleteAll()
         {
@@ -172,10 +151,7 @@ namespace UnityEngine
             Save();
         }
 
-        static string Escape(string s)
-        {
-            return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-        }
+        static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
 
         static string Unescape(string s)
         {
@@ -212,10 +188,7 @@ namespace UnityEngine
         }
 
         // No browser: the address goes to the debug log.
-        public static void OpenURL(string url)
-        {
-            Debug.Log("OpenURL: " + url);
-        }
+        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
     }
 
     public enum RuntimePlatform
@@ -241,10 +214,7 @@ namespace UnityEngine
         // Where the log lines go; Console.Out by default.
         public static Action<string> Logger = line => Console.Out.WriteLine(line);
 
-        public static void Log(object message)
-        {
-            Logger(message == null ? "Null" : message.ToString());
-        }
+        public static void Log(object message) => Logger(message == null ? "Null" : message.ToString());
 
         public static void DrawRay(Vector3 start, Vector3 dir, Color color)
         {

@@ -64,10 +64,7 @@ namespace UnityEngine
             set { localPosition = (object)parentT == null ? value : parentT.InverseTransformPoint(value); }
         }
 
-        public Vector3 lossyScale
-        {
-            get { return (object)parentT == null ? localScale : Mul(parentT.lossyScale, localScale); }
-        }
+        public Vector3 lossyScale => (object)parentT == null ? localScale : Mul(parentT.lossyScale, localScale);
 
         // Setting the parent keeps the world position, rotation and scale.
         public Transform parent
@@ -116,15 +113,9 @@ namespace UnityEngine
             }
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
+        public int childCount => children.Count;
 
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
+        public Transform GetChild(int index) => children[index];
 
         // A direct child by name, or a path of names separated by '/'.
         public Transform Find(string name)
@@ -150,10 +141,7 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform FindChild(string name)
-        {
-            return Find(name);
-        }
+        public Transform FindChild(string name) => Find(name);
 
         internal void CopyLocal(Transform other)
         {
@@ -175,14 +163,8 @@ namespace UnityEngine
             return Div(Quaternion.Inverse(localRotationValue) * (q - localPosition), localScale);
         }
 
-        internal static Vector3 Mul(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        }
+        internal static Vector3 Mul(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
-        static Vector3 Div(Vector3 a, Vector3 b)
-        {
-            return new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
-        }
+        static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
     }
 }
