@@ -508,7 +508,7 @@ public sealed class FacebookConnect : FBBase
         {
             lastResponse = "Login was successful!";
             Debug.Log("LoginCallback.lastResponse: "+lastResponse);
-            ShowAlertToPublish();
+            if (byLogin) ShowAlertToPublish(); else ExecFBFriendLogged();
         }
         status = lastResponse;
 

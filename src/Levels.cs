@@ -300,8 +300,12 @@ public class Levels
         }
     };
 
+    /// <summary>
+    /// The board of a treasure id; an id past the last (the Mayan level after its first treasure,
+    /// where the stage's treasure id has reached the count) gets the last board.
+    /// </summary>
     public static int[,] GetLevelByID(int id)
     {
-        return levels[id];
+        return levels[System.Math.Max(0, System.Math.Min(id, levels.Length - 1))];
     }
 }
