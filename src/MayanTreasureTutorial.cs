@@ -2785,8 +2785,6 @@ public class MayanTreasureTutorial : MonoBehaviour
             
             OnGemGlowEffectPanelAnim glow = curr.GetComponent<OnGemGlowEffectPanelAnim>();
             glow.SetChangeAnimatorByID( i );
-            
-            UserData.Instance.coins += GameSets.Instance.coins;
         }
 
 		string message = string.Empty;

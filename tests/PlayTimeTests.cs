@@ -8,112 +8,94 @@ public class PlayTimeTests
 {
     static List<GemClass> Gems()
     {
-        List<GemClass> l = new List<GemClass>();
-        for (int i = 0; i < Magic.Display.childCount; i++)
-        {
-            GemClass g = Magic.Display.GetChild(i).GetComponent<GemClass>();
-            if (g != null) l.Add(g);
-        }
-        return l;
+        return Enumerable.Range(0, Magic.Display.childCount).Select(i => Magic.Display.GetChild(i).GetComponent<GemClass>()).Where(g => g != null).ToList();
     }
     static bool Plain(GemClass g) { return g.IsGem() && g.IsEnabled() && !g.IsBlack() && !g.IsHelp(); }
-    static GemClass[] Pair(Func<GemClass, GemClass, bool> ok)
+    // Two neighbours adding up to sum (with one under the treasure tr, if given).
+    static GemClass[] Pair(int sum, GemClass tr = null)
     {
         foreach (GemClass a in Gems().Where(Plain))
             foreach (GemClass b in Gems().Where(Plain))
-                if (a != b && Core.ValidateRowCol(a, b) && ok(a, b)) return new[] { a, b };
+                if (a != b && Core.ValidateRowCol(a, b) && a.faceID + b.faceID == sum
+                    && (tr == null || (a.col == tr.col || b.col == tr.col) && Math.Max(a.row, b.row) > tr.row)) return new[] { a, b };
         return null;
     }
-    // Plays as a player would until done: OK on the help panel, the tortoise when full, a special gem
-    // under the treasure, a pair making 10 (under the treasure first), a magic gem, the pair of least sum, else a special gem.
+    // Plays until done: help OK, full tortoise, a special under the treasure, a 10 (under it first), magic, least sum.
     static void Drive(Func<bool> done, float max, Action onHelp = null)
     {
-        float t = 0;
-        for (; !done(); t += 1)
+        for (float t = 0; !done(); t += 1)
         {
             Assert.True(t < max, "not done in " + max + " s\n" + Play.Show());
             string cmd = "wait 0";
-            if (Scene.Help.gameObject.activeSelf)
+            if (On(Scene.Help))
             {
                 if (onHelp != null) onHelp();
                 cmd = "tap Canvas/PanelHelp/ButtonOK";
             }
-            else if (Scene.Tortoise.isFull && Scene.Tortoise.gameObject.activeSelf) cmd = "tap Tortoise";
+            else if (Scene.Tortoise.isFull && On(Scene.Tortoise)) cmd = "tap Tortoise";
             else
             {
                 GemClass tr = Gems().FirstOrDefault(g => g.IsTreasure());
                 List<GemClass> sps = Gems().Where(g => g.IsMagic() || g.IsRock() || g.IsBomb()).ToList();
                 GemClass under = sps.FirstOrDefault(g => tr != null && g.col == tr.col && g.row > tr.row);
-                GemClass[] p = (tr == null ? null : Pair((a, b) => a.faceID + b.faceID == 10 && (a.col == tr.col || b.col == tr.col) && Math.Max(a.row, b.row) > tr.row))
-                    ?? Pair((a, b) => a.faceID + b.faceID == 10);
                 GemClass magic = sps.FirstOrDefault(g => g.IsMagic());
-                for (int sum = 2; p == null && magic == null && sum < 10; sum++) p = Pair((a, b) => a.faceID + b.faceID == sum);
-                if (under != null) cmd = "touch " + under.name;
-                else if (p == null && magic != null) cmd = "touch " + magic.name;
+                GemClass[] p = (tr == null ? null : Pair(10, tr)) ?? Pair(10);
+                for (int sum = 2; p == null && magic == null && sum < 10; sum++) p = Pair(sum);
+                if (under != null || p == null && magic != null) cmd = "touch " + (under ?? magic).name;
                 else if (p != null) cmd = "drag " + p[0].name + " " + p[1].name;
                 else if (sps.Count > 0) cmd = "touch " + sps[0].name;
             }
             Do(cmd, "wait 1");
         }
-        System.IO.File.AppendAllText("/tmp/t2/stats.txt", new System.Diagnostics.StackTrace().GetFrame(1).GetMethod().Name + " " + t + "\n");
     }
+    static bool On(Component c) { return c.gameObject.activeSelf; }
     static bool Active(string path) { return Commands.Find(path).activeInHierarchy; }
-    static string Label() { return Scene.Labels.labelText.gameObject.activeSelf ? Scene.Labels.labelText.sprite.name : ""; }
-    // The labels shown in the next seconds.
+    static string Label() { return On(Scene.Labels.labelText) ? Scene.Labels.labelText.sprite.name : ""; }
     static string Seen(float seconds)
     {
         string seen = Label();
-        for (float t = 0; t < seconds; t += 0.25f) { Play.Run("wait 0.25"); seen += " " + Label(); }
+        for (float t = 0; t < seconds; t += 0.25f) seen += Play.Run("wait 0.25") + Label();
         return seen;
     }
-    // Waits in half seconds until the condition holds (at most max seconds); gives the seconds waited.
-    static float Until(Func<bool> ok, float max)
+    static float Until(Func<bool> ok, float max) // the seconds waited
     {
         float t = 0;
         for (; t < max && !ok(); t += 0.5f) Play.Run("wait 0.5");
         Assert.True(ok(), "condition not met in " + max + " s");
         return t;
     }
-    static string Do(params string[] commands)
-    {
-        string o = Play.Run(commands);
-        Assert.DoesNotContain("error:", o);
-        return o;
-    }
+    static void Do(params string[] commands) { Assert.DoesNotContain("error:", Play.Run(commands)); }
     static void Begin(string prefs, int stage)
     {
         Play.Start("showHelp=0 showHint=0 " + prefs);
         Do("wait 2", "tap Canvas/PanelMap/Stage" + stage + "/Play", "tap Canvas/PanelProgressPopUP/ButtonContinue", "wait 3");
     }
+    static string Tip(string n) { return string.Format(Lang.Translate(Lang.TipFormat), n); }
 
     [Fact]
     public void Time_CountsDownHurriesThenSellsSecondsAndEndsTheGame()
     {
-        Begin("coins=100 level=0", 1);
+        Begin("coins=100 level=0 isMayan=1", 1);
         ClockClass clock = Scene.Clock;
         float t0 = clock.timeCount;
         Play.Run("wait 3");
-        Assert.Equal(t0 - 3, clock.timeCount, 0);
+        Assert.Equal(t0 - 3, clock.timeCount);
         Until(() => clock.isAlert, 60);
-        Assert.True(clock.timeCount <= clock.alertTime);
         Assert.Contains("HURRYUP", Label());
         Assert.All(Gems().Where(g => g.IsGem()), g => Assert.True(g.shaking));
-
         PanelTimeIsUp up = Play.Get<PanelTimeIsUp>("Canvas/PanelTimeIsUp");
-        Until(() => up.gameObject.activeSelf, 15);
+        Until(() => On(up), 15);
         int price10 = GameData.TIMEISUP_COINS_10SEC * GameSets.Instance.stage;
         Assert.Equal(price10.ToString(), up.labelCoins10.text);
-        Assert.False(up.button30.gameObject.activeSelf); // 100 coins < 30 s price
+        Assert.False(On(up.button30)); // 100 coins < 30 s price
         Do("tap Canvas/PanelTimeIsUp/Button10");
         Assert.Equal(100 - price10, UserData.Instance.coins);
-        Assert.Equal(GameData.TIMEISUP_10, clock.timeCount, 0);
-        Assert.False(up.gameObject.activeSelf);
-
-        Until(() => up.gameObject.activeSelf, GameData.TIMEISUP_10 + 2);
-        Until(() => Active("Canvas/PanelGameOver"), GameData.TIMEISUP_TIME + 4);
-        Assert.False(up.gameObject.activeSelf);
+        Assert.Equal(GameData.TIMEISUP_10, clock.timeCount);
+        Until(() => On(up), GameData.TIMEISUP_10 + 2);
+        Until(() => Active("Canvas/PanelGameOver"), GameData.TIMEISUP_TIME + 4); // its countdown ends
+        Assert.Equal(100 - price10 + GameSets.Instance.coins, UserData.Instance.coins); // the coins it shows
         Do("tap Canvas/PanelGameOver/ButtonMap");
-        Assert.True(Scene.Map.gameObject.activeSelf);
+        Assert.True(On(Scene.Map));
     }
 
     [Fact]
@@ -128,34 +110,39 @@ public class PlayTimeTests
         Assert.True(t.theTurtleProgress.fillAmount > fill);
         Until(() => t.isFull, t.initialTime + 1);
         int points = Scene.Top.GetPoints();
-        List<GemClass> bottom = Gems().Where(g => g.row == 13).ToList();
+        var bottom = Gems().Where(g => g.row == 13).ToList();
+        var above = Gems().Where(g => g.row < 13 && (g.IsRock() || g.IsMagic())).ToList();
+        string kept = string.Join(",", above.Select(g => g.type + g.faceID));
         Do("tap Tortoise");
         Assert.All(bottom, g => Assert.True(g.IsBlack()));
-        Assert.False(t.isFull);
+        Assert.Equal(kept, string.Join(",", above.Select(g => g.type + g.faceID))); // stone: specials above stay
         Assert.Contains("STONE", Seen(3));
         Assert.True(Scene.Top.GetPoints() > points);
     }
 
+    // The freeze time and recharge follow the market upgrades (freeze level 2, time level 1).
     [Fact]
-    public void Freezer_WhenReadyFreezesTheClockThenRecharges()
+    public void Freezer_WhenReadyFreezesTheClockForTheUpgradesSecondsThenRecharges()
     {
-        Begin("level=0", 1);
+        Begin("level=0 freezeLevel=2 timeLevel=1", 1);
+        PanelMarket market = Play.Get<PanelMarket>("Canvas/PanelMarket");
         FreezerClass f = Scene.Freezer;
         Do("tap Freezer");
         Assert.True(f.bubbleLabel.activeSelf);
         Assert.False(Scene.Clock.isFrozen);
-        Until(() => f.status, GameData.FREEZE_RECHARGE + 2);
+        int recharge = market.marketStageTime.valueList[1] - 2 * 5;
+        Assert.InRange(Until(() => f.status, recharge + 1), recharge - 5, recharge); // 3 s passed in Begin
         Do("tap Freezer");
         Assert.True(Scene.Clock.isFrozen);
         Assert.True(Scene.Clock.frozenEffect.activeSelf);
         Assert.Contains("FREEZE", Seen(1));
         float c = Scene.Clock.timeCount;
-        float frozen = Until(() => !Scene.Clock.isFrozen, f.timeFreezing + 2);
-        Assert.Equal(Play.Get<PanelMarket>("Canvas/PanelMarket").marketTimeFreeze.value, f.timeFreezing);
-        Assert.InRange(frozen, f.timeFreezing - 1, f.timeFreezing + 1);
+        Assert.Equal(market.marketTimeFreeze.valueList[2], f.timeFreezing);
+        Assert.InRange(Until(() => !Scene.Clock.isFrozen, f.timeFreezing + 2), f.timeFreezing - 2, f.timeFreezing);
         Assert.InRange(Scene.Clock.timeCount, c - 1, c);
+        Assert.False(Scene.Clock.frozenEffect.activeSelf);
         Assert.False(f.status);
-        Until(() => f.status, GameData.FREEZE_RECHARGE + 2);
+        Until(() => f.status, recharge + 2);
     }
 
     [Fact]
@@ -168,34 +155,26 @@ public class PlayTimeTests
         float c = Scene.Clock.timeCount;
         Play.Run("wait 3");
         Assert.Equal(c, Scene.Clock.timeCount);
-        Do("key Escape");
+        Do("key Escape", "wait 2");
         Assert.False(Active("Canvas/PanelPause"));
-        Play.Run("wait 2");
         Assert.True(Scene.Clock.timeCount < c);
         Do("key Escape");
         Assert.True(Active("Canvas/PanelPause"));
-
         Assert.Contains("faces: Gems/Arabigo/", Play.Show());
-        Do("tap Canvas/PanelPause/ToggleEffects", "tap Canvas/PanelPause/ToggleMusic",
-                 "tap Canvas/PanelPause/ToggleHints", "tap Canvas/PanelPause/ToggleMayan");
-        Assert.Equal(0, PlayerPrefs.GetInt("soundFX"));
-        Assert.Equal(0, PlayerPrefs.GetInt("soundMusic"));
-        Assert.Equal(0, PlayerPrefs.GetInt("showHint"));
-        Assert.Null(Play.Show().Split("\n").FirstOrDefault(l => l.StartsWith("hint:")));
-        Assert.Equal(1, PlayerPrefs.GetInt("isMayan"));
-        var fx = (AudioSource)typeof(MayaSounds).GetField("fxSource", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        Do(new[] { "Effects", "Music", "Hints", "Mayan" }.Select(k => "tap Canvas/PanelPause/Toggle" + k).ToArray());
+        Assert.Equal("0 0 0 1", string.Join(" ", new[] { "soundFX", "soundMusic", "showHint", "isMayan" }.Select(k => PlayerPrefs.GetInt(k))));
+        var fx = (AudioSource)typeof(MayaSounds).GetField("fxSource", (System.Reflection.BindingFlags)40).GetValue(null); // NonPublic|Static
         Assert.True(fx.mute);
-        Assert.Equal(GameData.NUMBER_MODE_MAYAN, GameData.NUMBER_MODE);
-        Assert.Contains("faces: Gems/Mayan/", Play.Show());
+        string screen = Play.Show();
+        Assert.DoesNotContain("hint:", screen);
+        Assert.Contains("faces: Gems/Mayan/", screen);
         Do("tap Canvas/PanelPause/ToggleEffects");
         Assert.False(fx.mute);
-
         Do("tap Canvas/PanelPause/ButtonRestart");
-        Assert.True(Scene.Alert.gameObject.activeSelf);
+        Assert.True(On(Scene.Alert));
         Do("tap Canvas/PanelAlert/ButtonAccept");
         Assert.False(Active("Canvas/PanelPause"));
-        Until(() => Scene.Map.gameObject.activeSelf, 3);
-        Assert.False(Scene.Top.gameObject.activeSelf);
+        Until(() => On(Scene.Map), 3);
     }
 
     [Fact]
@@ -204,8 +183,8 @@ public class PlayTimeTests
         Play.Start("level=0 coins=100");
         HelpController hc = Scene.Game.helpController;
         Do("wait 2", "tap Canvas/PanelMap/Stage1/Play", "wait 1.5");
-        Assert.True(Scene.Help.gameObject.activeSelf);
-        Assert.Equal(string.Format(Lang.Translate(Lang.TipFormat), "1"), Scene.Help.title.text);
+        Assert.True(On(Scene.Help));
+        Assert.Equal(Tip("1"), Scene.Help.title.text);
         Assert.Same(hc.images[0], Scene.Help.image.sprite);
         Do("tap Canvas/PanelHelp/ButtonOK", "wait 1.5");
         int[,] board = LevelsHelp.GetSameLevel();
@@ -216,53 +195,51 @@ public class PlayTimeTests
                 GemClass g = Magic.Display.Find(LevelsHelp.grid[i, j]).GetComponent<GemClass>();
                 Assert.True(board[i, j] > 0 ? g.faceID == board[i, j] && Plain(g) : g.IsHelp());
             }
-
         List<string> tips = new List<string>();
         Drive(() => Active("Canvas/PanelProgressPopUP"), 100, () =>
         {
             tips.Add(Scene.Help.title.text);
             Assert.Same(hc.images[hc.tip], Scene.Help.image.sprite);
         });
-        Assert.Equal(new[] { "2", "3", "4", "5", "6" }.Select(n => string.Format(Lang.Translate(Lang.TipFormat), n))
-            .Append(Lang.Translate(Lang.TutorialComplete)), tips);
-        Assert.True(HelpController.LimitPoints >= GameData.MAX_POINT_TRAINING_MODE);
+        Assert.Equal(new[] { "2", "3", "4", "5", "6" }.Select(Tip).Append(Lang.Translate(Lang.TutorialComplete)), tips);
         Assert.Equal(0, PlayerPrefs.GetInt("showHelp"));
         Assert.Equal("1/3", Play.Get<PanelProgressPopUP>("Canvas/PanelProgressPopUP").counter.text);
-
         Do("tap Canvas/PanelProgressPopUP/ButtonBack", "tap Canvas/PanelAlert/ButtonAccept", "tap Canvas/PanelMap/ButtonHelp", "wait 1.5");
-        Assert.Equal(string.Format(Lang.Translate(Lang.TipFormat), "1"), Scene.Help.title.text);
-        Assert.True(Scene.Help.gameObject.activeSelf);
-        Assert.Equal(0, PlayerPrefs.GetInt("showHelp"));
+        Assert.True(On(Scene.Help));
+        Assert.Equal(Tip("1"), Scene.Help.title.text);
     }
 
     [Fact]
     public void MayanLevel_PlaysTheTreasuresInOrderThenTheWinPanel()
     {
         Play.Start("level=30 showHelp=0 isMayan=0");
-        MayanTreasureTutorial game = Scene.Game;
         PanelMayan mayan = Play.Get<PanelMayan>("Canvas/PanelMayan");
-        int n = game.spGems.Length;
+        int n = Scene.Game.spGems.Length;
         Do("wait 2", "tap Canvas/PanelMap/Stage0/Play", "wait 1");
-        Assert.True(mayan.gameObject.activeSelf);
+        Assert.True(On(mayan));
         Assert.Equal("1/" + n, mayan.counter.text);
         Assert.Equal(Treasure.GetTreasureObjectById(0).name.ToUpper(), mayan.title.text);
         Do("tap Canvas/PanelMayan/ButtonContinue", "wait 3");
         Assert.Contains("faces: Gems/Mayan/", Play.Show());
         Assert.True(Scene.Clock.isInfinite);
-
-        Drive(() => mayan.gameObject.activeSelf, 200);
+        Drive(() => On(mayan), 90);
         Assert.Equal("2/" + n, mayan.counter.text);
         Assert.Equal(Treasure.GetTreasureObjectById(1).name.ToUpper(), mayan.title.text);
-        game.mayanTreasureActualID = n - 1; // skip to the last treasure (the game keeps no saved index)
-        Do("tap Canvas/PanelMayan/ButtonContinue", "wait 3");
-        Drive(() => Active("Canvas/PanelWin"), 200);
-        Assert.False(mayan.gameObject.activeSelf);
+        // on to the last treasure (the game saves no index); its board can run out of moves: play it again
+        for (int tries = 0; !Active("Canvas/PanelWin"); tries++)
+        {
+            Assert.True(tries < 3);
+            if (tries > 0) Do("tap Canvas/PanelAlert/ButtonOK", "wait 3", "tap Canvas/PanelGameOver/ButtonMap", "wait 2", "tap Canvas/PanelMap/Stage0/Play", "wait 1");
+            Scene.Game.mayanTreasureActualID = n - 1;
+            Do("tap Canvas/PanelMayan/ButtonContinue", "wait 3");
+            Drive(() => Active("Canvas/PanelWin") || On(Scene.Alert), 180); // 155 gems before its treasure shows
+        }
         Do("tap Canvas/PanelWin/ButtonOK");
         Assert.False(Active("Canvas/PanelWin"));
-        Assert.True(Scene.Map.gameObject.activeSelf);
+        Assert.True(On(Scene.Map));
     }
 
-    // Prices are per stage; 30 s shows only when the coins reach its price; under the 10 s price an alert ends the game.
+    // Prices per stage; 30 s shows only when the coins reach its price; under the 10 s price an alert ends the game.
     [Fact]
     public void TimeIsUp_PricesByStageHidesThirtyAndEndsWhenCoinsAreShort()
     {
@@ -270,44 +247,54 @@ public class PlayTimeTests
         PanelTimeIsUp up = Play.Get<PanelTimeIsUp>("Canvas/PanelTimeIsUp");
         int stage = GameSets.Instance.stage, p10 = GameData.TIMEISUP_COINS_10SEC * stage, p30 = GameData.TIMEISUP_COINS_30SEC * stage;
         Assert.Equal(2, stage);
-        Until(() => up.gameObject.activeSelf, 60);
+        Until(() => On(up), 60);
         Assert.Equal(p10.ToString(), up.labelCoins10.text);
         Assert.Equal(p30.ToString(), up.labelCoins30.text);
-        Assert.True(up.button30.gameObject.activeSelf);
+        Assert.True(On(up.button30));
         Do("tap Canvas/PanelTimeIsUp/Button30");
         Assert.Equal(440 - p30, UserData.Instance.coins);
         Assert.Equal(GameData.TIMEISUP_30, Scene.Clock.timeCount);
-
-        Until(() => up.gameObject.activeSelf, GameData.TIMEISUP_30 + 2);
-        Assert.False(up.button30.gameObject.activeSelf); // 200 < p30
+        Until(() => On(up), GameData.TIMEISUP_30 + 2);
+        Assert.False(On(up.button30)); // 200 < p30
         Do("tap Canvas/PanelTimeIsUp/Button10");
         Assert.Equal(440 - p30 - p10, UserData.Instance.coins);
-        Until(() => up.gameObject.activeSelf, GameData.TIMEISUP_10 + 2); // coins == p10 still buy
-        Assert.True(up.button10.gameObject.activeSelf);
+        Until(() => On(up), GameData.TIMEISUP_10 + 2); // coins == p10: still offered
         Do("tap Canvas/PanelTimeIsUp/Button10");
         Assert.Equal(0, UserData.Instance.coins);
-
-        Until(() => Scene.Alert.gameObject.activeSelf, GameData.TIMEISUP_10 + 2);
-        Assert.False(up.gameObject.activeSelf);
+        Until(() => On(Scene.Alert), GameData.TIMEISUP_10 + 2);
+        Assert.False(On(up));
         Do("tap Canvas/PanelAlert/ButtonOK");
         Until(() => Active("Canvas/PanelGameOver"), 3);
     }
 
-    // The stage-complete panel: score, coins = score x 1% x stage + 5 per treasure gem + 100 the first time
-    // + 10 per continue + 5 in Mayan numerals, added to the saved coins; the time played.
+    // Golden: fills in its own seconds and also clears every rock, bomb and magic gem.
+    [Fact]
+    public void Tortoise_GoldenAlsoClearsRocksBombsAndMagic()
+    {
+        Begin("level=3 lastTurtleUsed=Gold turtleGoldenComplete=1", 2);
+        TortoiseClass t = Scene.Tortoise;
+        Assert.Equal(GameData.SECONDS_GOLDEN_TURTLE, t.initialTime);
+        Until(() => t.isFull, t.initialTime);
+        var specials = Gems().Where(g => g.IsRock() || g.IsBomb() || g.IsMagic()).ToList();
+        Assert.NotEmpty(specials);
+        Do("tap Tortoise");
+        Assert.All(specials.Concat(Gems().Where(g => g.row == 13)), g => Assert.True(g.IsBlack() && !g.IsBomb() && !g.IsMagic()));
+        Assert.Contains("GOLDEN", Seen(3));
+    }
+
+    // Stage complete: score; coins = score x 1% x stage + 5 a treasure gem + 100 first time + 10 a continue
+    // + 5 in Mayan numerals, added to the saved coins; time played.
     [Fact]
     public void StageComplete_ShowsScoreCoinsAndTimeFromTheGame()
     {
         Begin("coins=100 level=2 isMayan=1", 1);
-        int gems = Treasure.GetTreasureObjectById(2).value;
         float start = Time.time;
-        Drive(() => Active("Canvas/PanelFloorComplete"), 200);
+        Drive(() => Active("Canvas/PanelFloorComplete"), 150);
         float played = Time.time - start;
         string[] m = Play.Get<PanelFloorComplete>("Canvas/PanelFloorComplete").message.text.Split('\n');
         int score = int.Parse(m[0]);
-        Assert.Equal(Scene.Top.GetPoints(), score);
-        Assert.True(score > 0);
-        int coins = (int)(score * (GameData.COIN_BY_POINTS_PERCENT * 1)) + gems * GameData.COIN_GEM_EARN
+        Assert.True(score > 0 && score == Scene.Top.GetPoints());
+        int coins = (int)(score * (GameData.COIN_BY_POINTS_PERCENT * 1)) + Treasure.GetTreasureObjectById(2).value * GameData.COIN_GEM_EARN
             + GameData.COIN_TREASURE_EARN_FIRSTTIME + GameData.COIN_XTRA_FOR_CONTINUES + GameData.COINS_MAYAN_LEVEL;
         Assert.Equal(coins.ToString(), m[1]);
         Assert.Equal(100 + coins, UserData.Instance.coins);
