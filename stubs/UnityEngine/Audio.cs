@@ -13,28 +13,19 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool mute;
-        public float volume = 1f;
         public List<string> played = new List<string>();
-
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
             if (clip != null)
             {
                 played.Add(clip.name);
-                isPlaying = true;
             }
         }
 
         public void PlayOneShot(AudioClip clip)
         {
             played.Add(clip.name);
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
         }
     }
 }

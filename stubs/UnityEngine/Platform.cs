@@ -174,17 +174,11 @@ namespace UnityEngine
     {
         public static bool isQuitting;
 
-        public static event Action Quitting;
-
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 
         public static void Quit()
         {
             isQuitting = true;
-            if (Quitting != null)
-            {
-                Quitting();
-            }
         }
 
         // No browser: the address goes to the debug log.

@@ -43,11 +43,6 @@ namespace UnityEngine.UI
                 listeners.Add(call);
             }
 
-            public void RemoveAllListeners()
-            {
-                listeners.Clear();
-            }
-
             public void Invoke()
             {
                 foreach (Action call in listeners.ToArray())
