@@ -146,7 +146,6 @@ public static class Commands
     static void TouchFrame(TouchPhase phase, Vector3 point)
     {
         Touch touch = new Touch();
-        touch.fingerId = 0;
         touch.phase = phase;
         touch.position = new Vector2(point.x, point.y);
         Input.touches = new[] { touch };
@@ -162,6 +161,12 @@ public static class Commands
         if (component == null)
         {
             output.WriteLine("error: no " + cm[0] + " at " + a[1]);
+            return;
+        }
+        if (component is PanelMarket || component is AndroidBuy)
+        {
+            // Their handlers answer the store: only a purchase reaches them, never a scene event.
+            output.WriteLine("error: " + cm[0] + " answers the store, not the scene");
             return;
         }
         string[] args = a.Skip(3).ToArray();

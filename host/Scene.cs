@@ -45,7 +45,6 @@ public static class Scene
         GameObject cam = Make(null, "Main Camera");
         cam.transform.position = new Vector3(0f, 0f, -1000f);
         Camera = cam.AddComponent<Camera>();
-        Camera.orthographic = true;
         Camera.orthographicSize = 640f;
 
         GoogleAnalyticsV3 ga = Make<GoogleAnalyticsV3>(null, "GoogleAnalytics");

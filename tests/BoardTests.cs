@@ -8,11 +8,6 @@ using Xunit;
 
 public class BoardTests
 {
-    static List<GemClass> Gems()
-    {
-        return Enumerable.Range(0, Magic.Display.childCount).Select(i => Magic.Display.GetChild(i).GetComponent<GemClass>()).Where(g => g != null).ToList();
-    }
-
     static GemClass Gem(string name) { return Magic.Display.Find(name).GetComponent<GemClass>(); }
     static bool Plain(GemClass g) { return g.IsGem() && g.IsEnabled() && !g.IsBlack(); }
     static bool Near(GemClass a, GemClass b) { return a.col == b.col ? Math.Abs(a.row - b.row) == 2 : Math.Abs(a.col - b.col) == 1 && Math.Abs(a.row - b.row) == 1; }
@@ -20,7 +15,7 @@ public class BoardTests
 
     static GemClass[] Pair(Func<GemClass, GemClass, bool> ok)
     {
-        List<GemClass> gems = Gems().Where(Plain).ToList();
+        List<GemClass> gems = Play.Gems().Where(Plain).ToList();
         return gems.SelectMany(a => gems.Where(b => Near(a, b) && ok(a, b)).Select(b => new[] { a, b })).FirstOrDefault();
     }
 
@@ -44,7 +39,7 @@ public class BoardTests
         Assert.True(map.Contains("[PanelMap]") && !map.Contains("[PanelProgressPopUP]"));
 
         Play.Run("tap Canvas/PanelMap/Stage4/Play", "tap Canvas/PanelProgressPopUP/ButtonContinue", "wait 3");
-        Assert.Equal(45, Gems().Count);
+        Assert.Equal(45, Play.Gems().Count);
         int[,] level = Levels.GetLevelByID(id);
         string[] types = { GemClass.TYPE_GEM, GemClass.TYPE_ROCK, GemClass.TYPE_ROCK, GemClass.TYPE_MAGIC, GemClass.TYPE_BOMB, GemClass.TYPE_TREASURE };
         for (int i = 0; i < 6; i++)
@@ -63,8 +58,8 @@ public class BoardTests
         Begin("level=0", 1);
         Scene.Mana.Spend(20);
         // two columns, and no same-number gem joins the second: a combo of 2
-        GemClass[] p = Pair((a, b) => a.faceID + b.faceID == 10 && a.col != b.col && !Gems().Any(c => c != b && Plain(c) && c.faceID == b.faceID && Near(b, c)));
-        List<GemClass> before = Gems();
+        GemClass[] p = Pair((a, b) => a.faceID + b.faceID == 10 && a.col != b.col && !Play.Gems().Any(c => c != b && Plain(c) && c.faceID == b.faceID && Near(b, c)));
+        List<GemClass> before = Play.Gems();
         Dictionary<GemClass, int> above = before.Where(g => p.Any(x => x.col == g.col && g.row < x.row)).ToDictionary(g => g, g => g.row);
         int points = Scene.Top.GetPoints(), mana = Scene.Mana.mana;
         float clock = Scene.Clock.timeCount;
@@ -76,7 +71,7 @@ public class BoardTests
         Assert.Equal(clock + combo.seconds, Scene.Clock.timeCount);
 
         Play.Run("wait 3");
-        List<GemClass> after = Gems();
+        List<GemClass> after = Play.Gems();
         Assert.True(after.Count == 45 && !after.Contains(p[0]) && !after.Contains(p[1]));
         foreach (KeyValuePair<GemClass, int> g in above) Assert.Equal("r" + (g.Value + 2) + "c" + g.Key.col, g.Key.name);
         Assert.Equal(2, after.Count(g => !before.Contains(g)));
@@ -86,7 +81,7 @@ public class BoardTests
     public void Job4_Treasure_ReachingTheBottomIsCollectedEarnsItRaisesTheLevelAndOpensTheNext()
     {
         Begin("level=0", 1);
-        GemClass t = Gems().Single(g => g.IsTreasure());
+        GemClass t = Play.Gems().Single(g => g.IsTreasure());
         Func<GemClass, GemClass, bool> under = (a, b) => (a.col == t.col && a.row > t.row) || (b.col == t.col && b.row > t.row);
         for (int i = 0; i < 40 && UserData.Instance.level == 0; i++)
         {
@@ -116,7 +111,7 @@ public class BoardTests
     {
         Begin("level=0", 1);
         GemClass[] p = Pair((a, b) => true);
-        foreach (GemClass g in Gems().Where(Plain)) g.faceID = 9;
+        foreach (GemClass g in Play.Gems().Where(Plain)) g.faceID = 9;
         p[0].faceID = 4;
         p[1].faceID = 5;
         Assert.Contains(Lang.Translate(Lang.NoMoreMoves), Play.Run("drag " + p[0].name + " " + p[1].name, "wait 3", "show"));
@@ -129,7 +124,7 @@ public class BoardTests
         Begin("level=0", 1);
         GemClass c = null;
         GemClass[] p = Pair((a, b) => a.faceID + b.faceID < 10 && a.faceID != b.faceID
-            && (c = Gems().FirstOrDefault(x => x != a && Plain(x) && x.faceID == b.faceID && Near(b, x))) != null);
+            && (c = Play.Gems().FirstOrDefault(x => x != a && Plain(x) && x.faceID == b.faceID && Near(b, x))) != null);
         int sum = p[0].faceID + p[1].faceID;
         Play.Run("drag " + p[0].name + " " + p[1].name, "wait 1");
         Assert.True(p[0].faceID == sum && p[1].faceID == sum && c.faceID == sum);
@@ -140,7 +135,7 @@ public class BoardTests
         Assert.True(o[0].faceID == fa && o[1].faceID == fb && Scene.Top.GetPoints() == points);
 
         GemClass[] q = Pair((a, b) => a.faceID + b.faceID < 10);
-        GemClass far = Gems().First(g => Plain(g) && !q.Contains(g) && !Near(g, q[0]) && !Near(g, q[1]));
+        GemClass far = Play.Gems().First(g => Plain(g) && !q.Contains(g) && !Near(g, q[0]) && !Near(g, q[1]));
         int ff = far.faceID, s = q[0].faceID + q[1].faceID;
         Play.Run("touch " + far.name, "touch " + q[0].name, "touch " + q[1].name, "wait 1");
         Assert.True(q[0].faceID == s && q[1].faceID == s && far.faceID == ff);
@@ -150,7 +145,7 @@ public class BoardTests
     public void SpecialGems_TapSpendsTheManaCost_TooLittleShowsTheBubble()
     {
         Begin("level=10", 4);
-        Func<string, GemClass> first = type => Gems().First(g => g.type == type);
+        Func<string, GemClass> first = type => Play.Gems().First(g => g.type == type);
         int m = Scene.Mana.mana;
         GemClass rock = first(GemClass.TYPE_ROCK), bomb = first(GemClass.TYPE_BOMB), magic = first(GemClass.TYPE_MAGIC);
         Play.Run("touch " + rock.name);
@@ -175,7 +170,7 @@ public class BoardTests
     {
         Begin("level=0", 1);
         GemClass g = Gem("r7c4"), up = Gem("r5c4");
-        foreach (GemClass n in Gems()) Assert.Equal(Near(g, n) && !n.IsRock() && !n.IsTreasure(), Core.ValidateRowCol(g, n));
+        foreach (GemClass n in Play.Gems()) Assert.Equal(Near(g, n) && !n.IsRock() && !n.IsTreasure(), Core.ValidateRowCol(g, n));
         int face = up.faceID;
         Action<Action, Action> refused = (set, undo) => { set(); Assert.False(Core.ValidateRowCol(g, up)); undo(); };
         refused(() => up._faceID = Types.Black, () => up._faceID = face);
@@ -186,7 +181,7 @@ public class BoardTests
         Assert.True(Core.ValidateRowCol(g, up));
 
         // 3s from r7c4: r9c4 and its neighbour r11c4 join; r5c4 is blocked, r8c3 a rock
-        foreach (GemClass x in Gems().Where(Plain)) x._faceID = 1;
+        foreach (GemClass x in Play.Gems().Where(Plain)) x._faceID = 1;
         foreach (string n in new[] { "r7c4", "r9c4", "r11c4", "r5c4", "r8c3" }) Gem(n)._faceID = 3;
         up.status = GemClass.STATUS_BLOCKED;
         Gem("r8c3").type = GemClass.TYPE_ROCK;
@@ -224,11 +219,11 @@ public class BoardTests
         Begin("level=0", 1);
         GemClass g = Gem("r7c4");
         ArrayList five = Magic.GetListAffected(g, 5), ten = Magic.GetListAffected(g, 10);
-        Assert.Equal(Names(Gems().Where(n => Near(g, n))), Names(five));
+        Assert.Equal(Names(Play.Gems().Where(n => Near(g, n))), Names(five));
         Assert.Equal(6 + 12, ten.Count);
         Assert.True(five.Cast<string>().All(ten.Contains) && !ten.Contains(g.name) && !Magic.GetListAffected(g, 1).Contains(g.name) && ten.Contains("r3c4") && ten.Contains("r7c2"));
         Assert.Equal(new[] { "r11c2", "r12c1", "r12c3" }, Names(Magic.GetListAffected(Gem("r13c2"), 5)));
-        Assert.Equal(Names(Gems()), Names(Magic.GetListAffected(null, 1)));
+        Assert.Equal(Names(Play.Gems()), Names(Magic.GetListAffected(null, 1)));
     }
 
     [Fact]

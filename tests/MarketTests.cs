@@ -9,9 +9,9 @@ public class MarketTests
     static PanelMarket M => Scene.Market;
     static int Coins => UserData.Instance.coins;
 
-    static void OpenMarket(string prefs)
+    static void OpenMarket(string prefs, Action settings = null)
     {
-        Play.Start(prefs + " showHelp=0 showHint=0");
+        Play.Start(prefs + " showHelp=0 showHint=0", settings: settings);
         Play.Run("wait 1", "tap Canvas/PanelMap/ButtonMarket", "wait 1");
     }
 
@@ -58,7 +58,7 @@ public class MarketTests
     [Fact]
     public void Job13_StoreItems_PricedByTheStore_UnpaidBuyErrors_UnreachableSaysSo_StarterRefused()
     {
-        OpenMarket("coins=5000");
+        OpenMarket("coins=5000", () => OpenIAB.price = "$4.56");
         foreach (MarketItem item in new[] { M.marketCoinPack1, M.marketCoinPack2, M.marketCoinPack3, M.marketStarterPack, M.marketTurtleGolden })
         {
             Assert.Equal(OpenIAB.price, item.priceLabel.text);

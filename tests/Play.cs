@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using OnePF;
 using UnityEngine;
@@ -81,6 +82,12 @@ public static class Play
     public static string Show()
     {
         return Run("show");
+    }
+
+    // The gems on the board, as the game made them.
+    public static List<GemClass> Gems()
+    {
+        return Enumerable.Range(0, Magic.Display.childCount).Select(i => Magic.Display.GetChild(i).GetComponent<GemClass>()).Where(g => g != null).ToList();
     }
 
     public static T Get<T>(string path) where T : Component

@@ -6,16 +6,12 @@ using Xunit;
 
 public class PlayTimeTests
 {
-    static List<GemClass> Gems()
-    {
-        return Enumerable.Range(0, Magic.Display.childCount).Select(i => Magic.Display.GetChild(i).GetComponent<GemClass>()).Where(g => g != null).ToList();
-    }
     static bool Plain(GemClass g) { return g.IsGem() && g.IsEnabled() && !g.IsBlack() && !g.IsHelp(); }
     // Two neighbours adding up to sum (with one under the treasure tr, if given).
     static GemClass[] Pair(int sum, GemClass tr = null)
     {
-        foreach (GemClass a in Gems().Where(Plain))
-            foreach (GemClass b in Gems().Where(Plain))
+        foreach (GemClass a in Play.Gems().Where(Plain))
+            foreach (GemClass b in Play.Gems().Where(Plain))
                 if (a != b && Core.ValidateRowCol(a, b) && a.faceID + b.faceID == sum
                     && (tr == null || (a.col == tr.col || b.col == tr.col) && Math.Max(a.row, b.row) > tr.row)) return new[] { a, b };
         return null;
@@ -35,8 +31,8 @@ public class PlayTimeTests
             else if (Scene.Tortoise.isFull && On(Scene.Tortoise)) cmd = "tap Tortoise";
             else
             {
-                GemClass tr = Gems().FirstOrDefault(g => g.IsTreasure());
-                List<GemClass> sps = Gems().Where(g => g.IsMagic() || g.IsRock() || g.IsBomb()).ToList();
+                GemClass tr = Play.Gems().FirstOrDefault(g => g.IsTreasure());
+                List<GemClass> sps = Play.Gems().Where(g => g.IsMagic() || g.IsRock() || g.IsBomb()).ToList();
                 GemClass under = sps.FirstOrDefault(g => tr != null && g.col == tr.col && g.row > tr.row);
                 GemClass magic = sps.FirstOrDefault(g => g.IsMagic());
                 GemClass[] p = (tr == null ? null : Pair(10, tr)) ?? Pair(10);
@@ -82,7 +78,7 @@ public class PlayTimeTests
         Assert.Equal(t0 - 3, clock.timeCount);
         Until(() => clock.isAlert, 60);
         Assert.Contains("HURRYUP", Label());
-        Assert.All(Gems().Where(g => g.IsGem()), g => Assert.True(g.shaking));
+        Assert.All(Play.Gems().Where(g => g.IsGem()), g => Assert.True(g.shaking));
         PanelTimeIsUp up = Play.Get<PanelTimeIsUp>("Canvas/PanelTimeIsUp");
         Until(() => On(up), 15);
         int price10 = GameData.TIMEISUP_COINS_10SEC * GameSets.Instance.stage;
@@ -110,8 +106,8 @@ public class PlayTimeTests
         Assert.True(t.theTurtleProgress.fillAmount > fill);
         Until(() => t.isFull, t.initialTime + 1);
         int points = Scene.Top.GetPoints();
-        var bottom = Gems().Where(g => g.row == 13).ToList();
-        var above = Gems().Where(g => g.row < 13 && (g.IsRock() || g.IsMagic())).ToList();
+        var bottom = Play.Gems().Where(g => g.row == 13).ToList();
+        var above = Play.Gems().Where(g => g.row < 13 && (g.IsRock() || g.IsMagic())).ToList();
         string kept = string.Join(",", above.Select(g => g.type + g.faceID));
         Do("tap Tortoise");
         Assert.All(bottom, g => Assert.True(g.IsBlack()));
@@ -275,10 +271,10 @@ public class PlayTimeTests
         TortoiseClass t = Scene.Tortoise;
         Assert.Equal(GameData.SECONDS_GOLDEN_TURTLE, t.initialTime);
         Until(() => t.isFull, t.initialTime);
-        var specials = Gems().Where(g => g.IsRock() || g.IsBomb() || g.IsMagic()).ToList();
+        var specials = Play.Gems().Where(g => g.IsRock() || g.IsBomb() || g.IsMagic()).ToList();
         Assert.NotEmpty(specials);
         Do("tap Tortoise");
-        Assert.All(specials.Concat(Gems().Where(g => g.row == 13)), g => Assert.True(g.IsBlack() && !g.IsBomb() && !g.IsMagic()));
+        Assert.All(specials.Concat(Play.Gems().Where(g => g.row == 13)), g => Assert.True(g.IsBlack() && !g.IsBomb() && !g.IsMagic()));
         Assert.Contains("GOLDEN", Seen(3));
     }
 

@@ -143,7 +143,6 @@ namespace UnityEngine
             Time.timeScale = 1f;
             Resources.Clear();
             Input.Clear();
-            Camera.main = null;
             Application.isQuitting = false;
         }
 
@@ -219,13 +218,6 @@ namespace UnityEngine
                 {
                     Disable(b);
                 }
-                foreach (Behaviour b in list)
-                {
-                    if (b.awoken)
-                    {
-                        Message(b, "OnDestroy");
-                    }
-                }
                 Transform p = go.transform.parentT;
                 if ((object)p != null)
                 {
@@ -244,10 +236,6 @@ namespace UnityEngine
                 if (c is Behaviour)
                 {
                     Disable((Behaviour)c);
-                    if (((Behaviour)c).awoken)
-                    {
-                        Message((Behaviour)c, "OnDestroy");
-                    }
                 }
                 c.gameObject.components.Remove(c);
                 Forget(c);
@@ -357,10 +345,6 @@ namespace UnityEngine
                     continue;
                 }
                 if (r.wait is WaitForSeconds && now + Epsilon < r.until)
-                {
-                    continue;
-                }
-                if (r.wait is Coroutine && !((Coroutine)r.wait).done)
                 {
                     continue;
                 }

@@ -160,7 +160,7 @@ namespace UnityEngine
         public Component GetComponent(string type) => gameObject.GetComponent(type);
     }
 
-    // Lifecycle messages (Awake, OnEnable, Start, Update, OnDisable, OnGUI, OnDestroy) reach every Behaviour.
+    // Lifecycle messages (Awake, OnEnable, Start, Update, OnDisable, OnGUI) reach every Behaviour.
     public class Behaviour : Component
     {
         internal bool enabledValue = true;

@@ -7,20 +7,13 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        static Camera chosen;
-
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
-        // The camera set here, else the first enabled camera on an active object.
+        // The first enabled camera on an active object.
         public static Camera main
         {
             get
             {
-                if (chosen)
-                {
-                    return chosen;
-                }
                 foreach (Component c in Engine.components)
                 {
                     Camera camera = c as Camera;
@@ -31,7 +24,6 @@ namespace UnityEngine
                 }
                 return null;
             }
-            set { chosen = value; }
         }
 
         float aspect => (float)Screen.width / Screen.height;

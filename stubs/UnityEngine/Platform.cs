@@ -98,14 +98,6 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) => Set(key, "s" + value);
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
         public static void Save()
         {
             StringBuilder text = new StringBuilder();

@@ -22,7 +22,7 @@ namespace UnityEngine
         private Dictionary<string, float> floats = new Dictionary<string, float>();
         private Object owner;
 
-        public Material(Material source)
+        internal Material(Material source)
         {
             name = source.name;
             mainTexture = source.mainTexture;
