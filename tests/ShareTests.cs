@@ -8,9 +8,9 @@ public class ShareTests
     static int Coins => UserData.Instance.coins;
     static string Message => Scene.Alert.message.text;
 
-    static void Map(string prefs = "coins=500")
+    static void Map(string prefs = "coins=500", System.Action settings = null)
     {
-        Play.Start(prefs + " level=4 showHelp=0");
+        Play.Start(prefs + " level=4 showHelp=0", settings: settings);
         Play.Run("wait 2");
     }
 
@@ -58,8 +58,7 @@ public class ShareTests
         Assert.Equal(500 + GameData.FACEBOOK_SHARE_COINS, Coins);
         Assert.Equal(Coins.ToString(), Scene.Map.coins.text);
 
-        Map();
-        Scene.Facebook.GetComponent<Connection>().url = "file:///nonexistent/mt2";
+        Map(settings: () => Scene.ConnectionUrl = "file:///nonexistent/mt2");
         Play.Run("tap Canvas/PanelMap/ButtonShare", "tap Canvas/PanelAlert/ButtonAccept", "wait 1");
         Assert.Equal(Lang.Translate(Lang.InternetConnectionFail), Message);
         Assert.DoesNotContain(Play.Log, l => l.StartsWith("FB.API"));
