@@ -165,6 +165,18 @@ public class BoardTests
         Assert.True(Scene.Mana.bubbleLabel.activeSelf && Scene.Mana.mana == ManaCost.DESTROY_ROCK - 1 && rock.IsRock() && !rock.IsBlack());
     }
 
+    // Job 4: an untouched bomb counts down and turns the plain gems of its area to rock.
+    [Fact]
+    public void Bomb_Untouched_CountsDownAndTurnsItsAreaToRock()
+    {
+        Begin("level=10 showHint=0", 4);
+        GemClass bomb = Play.Gems().First(g => g.IsBomb());
+        string[] area = Names(Magic.GetListAffected(bomb, ComboResources.GetMagicByCombo(bomb.faceID))).Where(n => !Gem(n).IsSpecial()).ToArray();
+        Assert.NotEmpty(area);
+        Play.Run("wait " + (GemClass.TIME_BOMB + 2));
+        Assert.All(area, n => Assert.True(Gem(n).IsRock(), n));
+    }
+
     [Fact]
     public void Core_Neighbours_TheirRefusals_AndSameNumberGroups()
     {
