@@ -177,6 +177,19 @@ public class BoardTests
         Assert.All(area, n => Assert.True(Gem(n).IsRock(), n));
     }
 
+    // Job 4: when a treasure is earned, leftover seconds, mana, a ready freezer and a full tortoise turn into points.
+    [Fact]
+    public void TreasureEarned_LeftoverTimeManaFreezerAndTortoiseTurnIntoPoints()
+    {
+        Begin("level=0 showHint=0", 1);
+        Play.Run("wait 30");
+        Assert.True(Scene.Freezer.status && Scene.Tortoise.isFull);
+        int expected = Scene.Top.GetPoints() + (int)Scene.Clock.timeCount * GameData.MM_SECONDS + Scene.Mana.mana * GameData.MM_MANA
+            + GameData.FREEZE_FULL + GameData.TORTOISE_FULL;
+        Play.Run("call Game MayanTreasureTutorial.WaitNewTreasureEarned", "wait 3");
+        Assert.InRange(Scene.Top.GetPoints(), expected, expected + 100); // the specials left then explode too
+    }
+
     [Fact]
     public void Core_Neighbours_TheirRefusals_AndSameNumberGroups()
     {
