@@ -165,6 +165,23 @@ public class BoardTests
         Assert.True(Scene.Mana.bubbleLabel.activeSelf && Scene.Mana.mana == ManaCost.DESTROY_ROCK - 1 && rock.IsRock() && !rock.IsBlack());
     }
 
+    // Job 4: a combo of 5 or more gems makes a magic gem.
+    [Fact]
+    public void Combo_OfFiveOrMore_MakesAMagicGem()
+    {
+        Begin("level=0 showHint=0", 1);
+        List<GemClass> plain = Play.Gems().Where(Plain).ToList();
+        GemClass b = plain.First(g => plain.Count(n => Near(g, n)) >= 4);
+        List<GemClass> group = plain.Where(n => Near(b, n)).ToList();
+        foreach (GemClass g in plain) g.faceID = 9;
+        foreach (GemClass g in group) g.faceID = 6;
+        b.faceID = 6;
+        group[0].faceID = 4;
+        int magic = Play.Gems().Count(g => g.IsMagic());
+        Play.Run("drag " + group[0].name + " " + b.name, "wait 4");
+        Assert.Equal(magic + 1, Play.Gems().Count(g => g.IsMagic()));
+    }
+
     // Job 4: an untouched bomb counts down and turns the plain gems of its area to rock.
     [Fact]
     public void Bomb_Untouched_CountsDownAndTurnsItsAreaToRock()
