@@ -3740,8 +3740,8 @@ public class MayanTreasureTutorial : MonoBehaviour
         Sprite s = GetGemSpriteByName( Treasure.GetTreasureObjectById( id ).name );        
         panelTop.SetGem( s );        
         
-        maxGemsCollected = 1;
         maxGemsCollectedTotal = 1;
+        maxGemsCollected = 1;
         counterGemsTreasure = 0;
         
         if ( id >= spGems.Length )

@@ -33,7 +33,7 @@ public static class MessengerInternal
         Delegate d = eventTable[eventType];
         if (d != null && d.GetType() != listenerBeingAdded.GetType())
         {
-            throw new ListenerException(string.Format("Attempting to add listener with inconsistent signature for event type {0}. Current listeners have type {1} and listener being added has type {2}", eventType, d.GetType().Name, listenerBeingAdded.GetType().Name));
+            throw new ListenerException("Messenger.AddListener " + eventType + ": holds " + d.GetType().Name + ", refused " + listenerBeingAdded.GetType().Name);
         }
     }
 
@@ -41,13 +41,13 @@ public static class MessengerInternal
     {
         if (!eventTable.ContainsKey(eventType))
         {
-            throw new ListenerException(string.Format("Attempting to remove listener for type {0} but Messenger doesn't know about this event type.", eventType));
+            throw new ListenerException("Messenger.RemoveListener " + eventType + ": unknown event");
         }
 
         Delegate d = eventTable[eventType];
         if (d == null || d.GetType() != listenerBeingRemoved.GetType())
         {
-            throw new ListenerException(string.Format("Attempting to remove listener with inconsistent signature for event type {0}. Current listeners have type {1} and listener being removed has type {2}", eventType, (d == null ? "null" : d.GetType().Name), listenerBeingRemoved.GetType().Name));
+            throw new ListenerException("Messenger.RemoveListener " + eventType + ": holds " + (d == null ? "null" : d.GetType().Name) + ", refused " + listenerBeingRemoved.GetType().Name);
         }
     }
 
@@ -63,13 +63,13 @@ public static class MessengerInternal
     {
         if (mode == MessengerMode.REQUIRE_LISTENER && !eventTable.ContainsKey(eventType))
         {
-            throw new BroadcastException(string.Format("Broadcasting message {0} but no listener found.", eventType));
+            throw new BroadcastException("Messenger.Broadcast " + eventType + ": no listener");
         }
     }
 
     public static BroadcastException CreateBroadcastSignatureException(string eventType)
     {
-        return new BroadcastException(string.Format("Broadcasting message {0} but listeners have a different signature than the broadcaster.", eventType));
+        return new BroadcastException("Messenger.Broadcast " + eventType + ": listeners take other arguments");
     }
 
     public class BroadcastException : Exception

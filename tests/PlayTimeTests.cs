@@ -114,6 +114,7 @@ public class PlayTimeTests
         Assert.Equal(kept, string.Join(",", above.Select(g => g.type + g.faceID))); // stone: specials above stay
         Assert.Contains("STONE", Seen(3));
         Assert.True(Scene.Top.GetPoints() > points);
+        Assert.DoesNotContain(Play.Log, l => l.StartsWith("Exception")); // its row is a combo that no drag started
     }
 
     // The freeze time and recharge follow the market upgrades (freeze level 2, time level 1).
@@ -185,6 +186,7 @@ public class PlayTimeTests
         Do("tap Canvas/PanelHelp/ButtonOK", "wait 1.5");
         int[,] board = LevelsHelp.GetSameLevel();
         Assert.Equal(1, LevelsHelp.counter);
+        Assert.Equal("0/1", Scene.Top.gemsCounter_txt.text);
         for (int i = 0; i < 6; i++)
             for (int j = 0; j < 7; j++)
             {

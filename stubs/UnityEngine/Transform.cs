@@ -117,9 +117,13 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => children[index];
 
-        // A direct child by name, or a path of names separated by '/'.
+        // A direct child by name, or a path of names separated by '/'; no child for a null name.
         public Transform Find(string name)
         {
+            if (name == null)
+            {
+                return null;
+            }
             Transform t = this;
             foreach (string part in name.Split('/'))
             {
