@@ -1459,6 +1459,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         SetScriptEnable( true );
        
         clock.isAlert = false;
+        this.isHurry = true;
         tortoise.turtleGlowStatic.gameObject.SetActive( false );
         tortoise.turtleGlowRotation.gameObject.SetActive( false );
         
@@ -2740,7 +2741,7 @@ public class MayanTreasureTutorial : MonoBehaviour
     void OnAlertTimeIsUp()
     {
         panelAlert.OnOK -= OnAlertTimeIsUp;
-        ShowPanelGameOver();
+        OnPanelTimeIsUpOverTimeIsOut();
     }
     
     void ShowPanelGameOver()
@@ -3122,6 +3123,7 @@ public class MayanTreasureTutorial : MonoBehaviour
             {                
                 ResetComponents();                
                 SetPauseModeON();                
+                AddTimerPlaying();
                 panelAlert.OnOK += OnNoMoreMoves;
                 panelAlert.title.text = Lang.Translate(Lang.GameOver);
                 panelAlert.SetMessage( Lang.Translate(Lang.NoMoreMoves), true );
@@ -3986,6 +3988,7 @@ public class MayanTreasureTutorial : MonoBehaviour
     {
         Debug.Log("OnPanelGameOverButtonMAP");
         panelGameOver.Show( false );              
+        panelTop.Show( false );
         panelMap.Show ( true );              
         OnUnityAds();     
     }

@@ -74,6 +74,7 @@ public class TortoiseClass : MonoBehaviour {
 		glow.SetActive(false);
 		CancelInvoke("OnUpdateTimer");
 		ShowHand(false);
+		isFull = false;
 	}
 
 	void Awake(){

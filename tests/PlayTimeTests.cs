@@ -94,6 +94,23 @@ public class PlayTimeTests
         Assert.True(On(Scene.Map));
     }
 
+    // Too few coins at time up ends the game; a second game in the same run starts clean.
+    [Fact]
+    public void SecondGame_AfterAGameOver_StartsWithAnEmptyTortoiseAndHurriesAgain()
+    {
+        Begin("coins=0 level=0", 1);
+        Until(() => On(Scene.Alert), 90);
+        Assert.True(Scene.Tortoise.isFull);
+        Do("tap Canvas/PanelAlert/ButtonOK");
+        Until(() => Active("Canvas/PanelGameOver"), 3);
+        Do("tap Canvas/PanelGameOver/ButtonMap");
+        Assert.False(Active("Canvas/PanelTop"));
+        Do("wait 2", "tap Canvas/PanelMap/Stage1/Play", "tap Canvas/PanelProgressPopUP/ButtonContinue", "wait 1", "tap Tortoise");
+        Assert.True(Scene.Tortoise.bubbleLabel.activeSelf);
+        Until(() => Scene.Clock.isAlert, 90);
+        Assert.Contains("HURRYUP", Label());
+    }
+
     [Fact]
     public void Tortoise_FillsWithTimeAndTheStoneOneClearsTheBottomRow()
     {
