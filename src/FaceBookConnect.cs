@@ -688,6 +688,8 @@ public sealed class FacebookConnect : FBBase
     private void Callback(FBResult result)
 	{
 		lastResponseTexture = null;
+        CancelInvoke("ShowAlertWait");
+        GameSets.Instance.breakWhileSharing = false;
 
 		// Some platforms return the empty string instead of null.
         if (!String.IsNullOrEmpty(result.Error))
@@ -765,6 +767,11 @@ public sealed class FacebookConnect : FBBase
             alert.ShowGirl();
             alert.SetMessage(Lang.Translate(Lang.InternetConnectionFail), true);
             GameSets.Instance.breakWhileSharing = false;
+            if (panelComplete != null)
+            {
+                panelComplete.buttonOK.SetActive(true);
+                panelComplete.buttonShare.SetActive(true);
+            }
         }
     }
     #endregion

@@ -60,6 +60,7 @@ public class PanelAlert : MonoBehaviour {
 
 	public void OnClickCANCEL(){
 		gameObject.SetActive(false);
+		OnACCEPT = null;
 		if(OnCANCEL != null)
 			OnCANCEL();
 	}

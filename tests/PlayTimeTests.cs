@@ -17,7 +17,7 @@ public class PlayTimeTests
         return null;
     }
     // Plays until done: help OK, full tortoise, a special under the treasure, a 10 (under it first), magic, least sum.
-    static void Drive(Func<bool> done, float max, Action onHelp = null)
+    internal static void Drive(Func<bool> done, float max, Action onHelp = null)
     {
         for (float t = 0; !done(); t += 1)
         {

@@ -63,6 +63,24 @@ public class ShareTests
         Assert.Equal(Lang.Translate(Lang.InternetConnectionFail), Message);
         Assert.DoesNotContain(Play.Log, l => l.StartsWith("FB.API"));
 
+        // From stage complete (time held at 0): a failed check leaves Map and Share; a share then pays and the map answers.
+        Play.Start("coins=500 level=2 showHelp=0 showHint=0");
+        Play.Run("wait 2", "tap Canvas/PanelMap/Stage1/Play", "tap Canvas/PanelProgressPopUP/ButtonContinue", "wait 3");
+        PlayTimeTests.Drive(() => Commands.Find("Canvas/PanelFloorComplete").activeSelf, 150);
+        Connection connection = Scene.Facebook.GetComponent<Connection>();
+        string url = connection.url;
+        connection.url = "file:///nonexistent/mt2";
+        Play.Run("tap Canvas/PanelFloorComplete/ButtonShare", "tap Canvas/PanelAlert/ButtonAccept", "wait 1");
+        Assert.Equal(Lang.Translate(Lang.InternetConnectionFail), Message);
+        connection.url = url;
+        int coins = Coins;
+        Assert.DoesNotContain("error:", Play.Run("tap Canvas/PanelAlert/ButtonOK", "tap Canvas/PanelFloorComplete/ButtonShare", "tap Canvas/PanelAlert/ButtonAccept", "wait 2"));
+        Assert.Equal(string.Format(Lang.Translate(Lang.FBSuccesfullyCoins), GameData.FACEBOOK_SHARE_COINS), Message);
+        Assert.DoesNotContain("error:", Play.Run("tap Canvas/PanelAlert/ButtonOK", "tap Canvas/PanelFloorComplete/ButtonMap", "wait 2", "tap Canvas/PanelMap/ButtonCredits"));
+        Assert.Equal(coins + GameData.FACEBOOK_SHARE_COINS, Coins);
+        Assert.False(Scene.Alert.gameObject.activeSelf);
+        Assert.True(Commands.Find("Canvas/PanelCredits").activeSelf);
+
         Map();
         FB.friends = new List<string> { "7", "8" };
         Play.Run("tap Canvas/PanelMap/ButtonInvite", "wait 2");

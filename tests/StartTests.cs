@@ -112,6 +112,18 @@ public class StartTests
         Assert.True(Application.isQuitting);
     }
 
+    // A cancelled question's Accept is gone: Escape, Cancel, then a stage's Restart → Accept returns to the map.
+    [Fact]
+    public void Escape_CancelledQuitDoesNotRunAtTheNextAccept()
+    {
+        Play.Start("level=4 showHelp=0");
+        Assert.DoesNotContain("error:", Play.Run("key Escape", "tap Canvas/PanelAlert/ButtonCancel", "tap Canvas/PanelMap/Stage1/Play",
+            "tap Canvas/PanelProgressPopUP/ButtonContinue", "wait 2", "tap Canvas/PanelTop/ButtonPause", "tap Canvas/PanelPause/ButtonRestart",
+            "tap Canvas/PanelAlert/ButtonAccept", "wait 3"));
+        Assert.False(Application.isQuitting);
+        Assert.True(Scene.Map.gameObject.activeSelf);
+    }
+
     // Rule: PanelTop counts the points up in steps of a tenth of the gap and stops at the exact total.
     [Fact]
     public void PanelTop_CountsPointsUpToTheTotal()
