@@ -70,7 +70,7 @@ public class AndroidBuy: MonoBehaviour {
 
     public void Request() {
         if (_isInitialized) {
-			SetInventory ();
+			if ( _inventory == null ) SettingInventory (); else SetInventory ();
         }
     }
 

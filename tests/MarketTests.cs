@@ -76,10 +76,14 @@ public class MarketTests
         Assert.Equal(coins, Coins);
         Assert.False(UserData.Instance.starterPackComplete);
 
-        // with the store out of reach, the market says so
-        Play.Start("coins=5000 showHelp=0 showHint=0", settings: () => OpenIAB.storeReachable = false);
-        Play.Run("wait 1", "tap Canvas/PanelMap/ButtonMarket", "wait 1");
-        Assert.Equal(Lang.Translate(Lang.MarketError), Scene.Alert.message.text);
+        // with the store out of reach, the items say so; Retry asks the store again and they say so again
+        OpenMarket("coins=5000", () => OpenIAB.storeReachable = false);
+        MarketItem[] items = { M.marketCoinPack1, M.marketCoinPack2, M.marketCoinPack3, M.marketStarterPack, M.marketTurtleGolden };
+        Assert.All(items, item => Assert.True(item.connectionLabel.activeSelf && item.messageConnection.text == Lang.Translate(Lang.InternetConnectionFail)));
+        int queries = Play.Log.FindAll(l => l.StartsWith("OpenIAB.queryInventory")).Count;
+        Play.Run("tap Canvas/PanelMarket/CoinPack1/Connection/ButtonRetry");
+        Assert.Equal(queries + 1, Play.Log.FindAll(l => l.StartsWith("OpenIAB.queryInventory")).Count);
+        Assert.All(items, item => Assert.True(item.connectionLabel.activeSelf && item.messageConnection.text == Lang.Translate(Lang.InternetConnectionFail)));
         Assert.NotEqual(OpenIAB.price, M.marketCoinPack1.priceLabel.text);
     }
 

@@ -1,5 +1,6 @@
 // Stand-in for the OpenIAB billing plug-in (Google Play store): lists the asked products at one price
-// and answers every purchase unpaid; nothing is ever bought. Events are raised at once.
+// and answers every purchase unpaid; nothing is ever bought. Events are raised at once. An unreachable
+// store is a device whose billing service is there but cannot reach the store: queries fail.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +10,7 @@ namespace OnePF
 {
     public class OpenIAB
     {
-        // Stand-in settings: whether the store answers at all, and the price it shows for every product.
+        // Stand-in settings: whether the store can be reached, and the price it shows for every product.
         public static bool storeReachable = true;
         public static string price = "$0.99";
 
@@ -21,14 +22,7 @@ namespace OnePF
         public static void init(Options options)
         {
             Debug.Log("OpenIAB.init: store reachable " + storeReachable);
-            if (storeReachable)
-            {
-                OpenIABEventManager.OnBillingSupported();
-            }
-            else
-            {
-                OpenIABEventManager.OnBillingNotSupported("Billing service unavailable on device");
-            }
+            OpenIABEventManager.OnBillingSupported();
         }
 
         public static void queryInventory(string[] inAppSkus)
@@ -67,10 +61,10 @@ namespace OnePF
     public class OpenIABEventManager
     {
         public static event Action billingSupportedEvent;
-        public static event Action<string> billingNotSupportedEvent;
         public static event Action<Inventory> queryInventorySucceededEvent;
         public static event Action<string> queryInventoryFailedEvent;
-#pragma warning disable 0067 // the stand-in store never raises these two: nothing is paid or owned
+#pragma warning disable 0067 // the stand-in never raises these three: billing is there, nothing is paid or owned
+        public static event Action<string> billingNotSupportedEvent;
         public static event Action<Purchase> purchaseSucceededEvent;
         public static event Action<Purchase> consumePurchaseSucceededEvent;
 #pragma warning restore 0067
@@ -80,11 +74,6 @@ namespace OnePF
         internal static void OnBillingSupported()
         {
             billingSupportedEvent?.Invoke();
-        }
-
-        internal static void OnBillingNotSupported(string error)
-        {
-            billingNotSupportedEvent?.Invoke(error);
         }
 
         internal static void OnQueryInventorySucceeded(Inventory inventory)
