@@ -40,7 +40,7 @@ public class Labels : MonoBehaviour {
 	
 	public void Continue(){
 		
-		if(QueueLabels.Count == 1){			
+		if(QueueLabels.Count <= 1){			
 			ResetLabels();
 			labelText.gameObject.SetActive(false);
 		}else{

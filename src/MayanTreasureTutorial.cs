@@ -402,6 +402,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         this.forceAddSimpleGems = false;
 
         RemoveAllGemsInGame();
+        CancelInvoke( "CheckHasAnyMove" );
 
         AddTimerPlaying();        
         Invoke( "MayanEndStageCompleteOpenPopUP", 2f );
@@ -450,6 +451,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         this.isHurry = true;
         
         RemoveAllGemsInGame();
+        CancelInvoke( "CheckHasAnyMove" );
 
         int mod = treasureActualID % 3;        
         

@@ -24,6 +24,11 @@ public class EventsTests
         Assert.True(Scene.Labels.backgroundLight.gameObject.activeSelf);
         Play.Run("wait 2.1");
         Assert.Equal("none", LabelShown());
+        Scene.Labels.SetText(L.GREATJOB); // a pop-up resets the queue while the label plays
+        Scene.Labels.ResetLabels();
+        Play.Run("wait 2.1");
+        Assert.Equal("none", LabelShown());
+        Assert.DoesNotContain(Play.Log, l => l.StartsWith("Exception"));
     }
 
     // Rule: order kept, nothing lost; repeats dropped except GEM; none after a closing label;

@@ -17,7 +17,7 @@ public class PlayTimeTests
         return null;
     }
     // Plays until done: help OK, full tortoise, a special under the treasure, a 10 (under it first), magic, least sum.
-    internal static void Drive(Func<bool> done, float max, Action onHelp = null)
+    static void Drive(Func<bool> done, float max, Action onHelp = null)
     {
         for (float t = 0; !done(); t += 1)
         {
@@ -61,10 +61,24 @@ public class PlayTimeTests
         return t;
     }
     static void Do(params string[] commands) { Assert.DoesNotContain("error:", Play.Run(commands)); }
-    static void Begin(string prefs, int stage)
+    static void Begin(string prefs, int stage, int seed = 1)
     {
-        Play.Start("showHelp=0 showHint=0 " + prefs);
+        Play.Start("showHelp=0 showHint=0 " + prefs, seed);
         Do("wait 2", "tap Canvas/PanelMap/Stage" + stage + "/Play", "tap Canvas/PanelProgressPopUP/ButtonContinue", "wait 3");
+    }
+    // Plays a stage to its stage-complete panel and gives the time it began; a board that runs out of moves first
+    // is played again on the next seed.
+    internal static float CompleteStage(string prefs, int stage)
+    {
+        for (int seed = 1; ; seed++)
+        {
+            Assert.True(seed < 4, "every board ran out of moves");
+            Begin(prefs, stage, seed);
+            float start = Time.time;
+            Drive(() => Active("Canvas/PanelFloorComplete") || On(Scene.Alert), 150);
+            if (!Active("Canvas/PanelFloorComplete")) Do("wait 2.5"); // the panel opens 2 s after the board is cleared
+            if (Active("Canvas/PanelFloorComplete")) return start;
+        }
     }
     static string Tip(string n) { return string.Format(Lang.Translate(Lang.TipFormat), n); }
 
@@ -302,10 +316,9 @@ public class PlayTimeTests
     [Fact]
     public void StageComplete_ShowsScoreCoinsAndTimeFromTheGame()
     {
-        Begin("coins=100 level=2 isMayan=1", 1);
-        float start = Time.time;
-        Drive(() => Active("Canvas/PanelFloorComplete"), 150);
+        float start = CompleteStage("coins=100 level=2 isMayan=1", 1);
         float played = Time.time - start;
+        Assert.False(On(Scene.Alert));
         string[] m = Play.Get<PanelFloorComplete>("Canvas/PanelFloorComplete").message.text.Split('\n');
         int score = int.Parse(m[0]);
         Assert.True(score > 0 && score == Scene.Top.GetPoints());

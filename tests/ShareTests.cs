@@ -64,9 +64,7 @@ public class ShareTests
         Assert.DoesNotContain(Play.Log, l => l.StartsWith("FB.API"));
 
         // From stage complete (time held at 0): a failed check leaves Map and Share; a share then pays and the map answers.
-        Play.Start("coins=500 level=2 showHelp=0 showHint=0");
-        Play.Run("wait 2", "tap Canvas/PanelMap/Stage1/Play", "tap Canvas/PanelProgressPopUP/ButtonContinue", "wait 3");
-        PlayTimeTests.Drive(() => Commands.Find("Canvas/PanelFloorComplete").activeSelf, 150);
+        PlayTimeTests.CompleteStage("coins=500 level=2", 1);
         Connection connection = Scene.Facebook.GetComponent<Connection>();
         string url = connection.url;
         connection.url = "file:///nonexistent/mt2";
