@@ -23,6 +23,7 @@ public class FBScreenShoot
 		tex.Apply ();
 		
 		byte[] screenshot = tex.EncodeToPNG();
+		Object.Destroy(tex);
 		
 		var wwwForm = new WWWForm();
 			wwwForm.AddBinaryData("image", screenshot, ImageName);

@@ -24,6 +24,8 @@ public sealed class FacebookConnect : FBBase
     private int totalCoinsForSharing;
 
     private int counterSharing;
+    // set while a screenshot is being shared, so only its answer shows the published alert
+    private bool isSharing;
     // flag to know if user has logged in by loggin or through call to init method
     private bool byLogin = true;
 
@@ -183,6 +185,7 @@ public sealed class FacebookConnect : FBBase
         call.ImageName = "Image.png";
         call.Message = screenShootMessage;
         call.Callback = this.Callback;
+        isSharing = true;
         StartCoroutine(call.TakeScreenshot());
 
         Invoke("ShowAlertWait", 0.5f);
@@ -488,7 +491,7 @@ public sealed class FacebookConnect : FBBase
 
     private void LoginCallback(FBResult result)
     {
-        if (result.Error != null)
+        if (!String.IsNullOrEmpty(result.Error))
         {
             lastResponse = "Error Response:\n" + result.Error;
 
@@ -690,6 +693,8 @@ public sealed class FacebookConnect : FBBase
 		lastResponseTexture = null;
         CancelInvoke("ShowAlertWait");
         GameSets.Instance.breakWhileSharing = false;
+        bool shared = isSharing;
+        isSharing = false;
 
 		// Some platforms return the empty string instead of null.
         if (!String.IsNullOrEmpty(result.Error))
@@ -703,14 +708,14 @@ public sealed class FacebookConnect : FBBase
 			//ESTE ES EL UNICO RESULTADO BUENO PARA CUANDO EL USER PUBLICA
 			lastResponse = "Success Response:\n" + result.Text;
 
-            ShowAlertPublished();
+            if (shared) ShowAlertPublished();
 
 		}
 		else if (result.Texture != null)
 		{
 			lastResponseTexture = result.Texture;
 			lastResponse = "Success Response: (texture)\n";
-            ShowAlertPublished();
+            if (shared) ShowAlertPublished();
         }
 		else
 		{

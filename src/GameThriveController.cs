@@ -37,7 +37,8 @@ public class GameThriveController : MonoBehaviour
                 if(additionalData.ContainsKey("earnCoins")){
                     object earn;
                     if(additionalData.TryGetValue("earnCoins", out earn)){
-                        earnCoins = int.Parse(earn.ToString());
+                        earnCoins += int.Parse(earn.ToString());
+                        alert.OnOK -= OnEarnCoinsEvent;
                         alert.OnOK += OnEarnCoinsEvent;
                         Debug.Log("Total Coins Earned: " + earnCoins);
                         alert.title.text = Lang.Translate(Lang.Congratulations);

@@ -676,9 +676,10 @@ public class GemClass : MonoBehaviour
 		
 		this.isCoroutineActive = true;
 		this.StopCoroutine("WaitForBombActivate");
-		this.StartCoroutine("WaitForBombActivate", this.timeBomb);
 		if (this.counterBombGlow < 20) {
 			this.InvokeRepeating("GlowBomb", 0.1f, 0.1f);
+		} else {
+			this.StartCoroutine("WaitForBombActivate", this.timeBomb);
 		}
 	}
 	

@@ -77,7 +77,7 @@ public class ManaClass : MonoBehaviour {
 		int pos = (int)(GetManaPercentage()*10);
 		pos--;
 		
-		if(pos<= 0){
+		if(pos< 0){
 			content.gameObject.SetActive(false);
 			return;
 		}else{

@@ -2208,7 +2208,7 @@ public class MayanTreasureTutorial : MonoBehaviour
             }
             else
             {                                                
-                SetGridByLevel( Levels.GetLevelByID( treasureActualID ) );
+                SetGridByLevel( Levels.GetLevelByID( GameSets.Instance.isMayanLevel ? mayanTreasureActualID : treasureActualID ) );
             }
             
             isCreateFirstLevel = false;
@@ -2763,7 +2763,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         panelGameOver.Show(true);
         SetScriptEnable(false);
 
-        int gemIDBegin = (stage * 3) - 3;            
+        int gemIDBegin = GameSets.Instance.isMayanLevel ? mayanTreasureActualID - mayanTreasureActualID % 3 : (stage * 3) - 3;            
         for (int i = 1; i <= 3; i++ )
         {
             numberOfGem = gemIDBegin + (i - 1);

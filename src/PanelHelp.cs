@@ -75,6 +75,7 @@ public class PanelHelp : MonoBehaviour {
 
 	public void Hide()
 	{
+		CancelInvoke ("ShowDelay");
 		gameObject.SetActive (false);
 	}
 

@@ -112,18 +112,22 @@ public class PanelMarket : MonoBehaviour {
 		description = string.Format(Lang.Translate(Lang.StarterPackDescription), "5000", "100", "8", "40");
 		marketStarterPack.ShowDescription(description);
 		
+		marketTurtleGolden.valueList.Clear();
 		marketTurtleGolden.valueList.Add(GameData.SECONDS_GOLDEN_TURTLE);
 		description = string.Format(Lang.Translate(Lang.TurtleGoldenDescriptionFormat), GameData.SECONDS_GOLDEN_TURTLE);
 		marketTurtleGolden.ShowDescription(description);
 		
+		marketCoinPack1.valueList.Clear();
 		marketCoinPack1.valueList.Add(GameData.COINS_PACK1);
 		description = string.Format(Lang.Translate(Lang.Pack1DescriptionFormat), GameData.COINS_PACK1);
 		marketCoinPack1.ShowDescription(description);
 		
+		marketCoinPack2.valueList.Clear();
 		marketCoinPack2.valueList.Add(GameData.COINS_PACK2);
 		description = string.Format(Lang.Translate(Lang.Pack2DescriptionFormat), GameData.COINS_PACK2);
 		marketCoinPack2.ShowDescription(description);
 		
+		marketCoinPack3.valueList.Clear();
 		marketCoinPack3.valueList.Add(GameData.COINS_PACK3);
 		description = string.Format(Lang.Translate(Lang.Pack3DescriptionFormat), GameData.COINS_PACK3);
 		marketCoinPack3.ShowDescription(description);
@@ -134,6 +138,7 @@ public class PanelMarket : MonoBehaviour {
 	private void Restart() {
 		
 		this.coinsLabel.text = UserData.Instance.coins.ToString();
+		this.previousPointsCoins = UserData.Instance.coins;
 		
 		marketStarterPack.readyIcon.SetActive(false);
 		marketTurtleGolden.readyIcon.SetActive(false);
@@ -276,6 +281,7 @@ public class PanelMarket : MonoBehaviour {
 		marketStarterPack.connectionLabel.SetActive(false);
 		marketStarterPack.button.gameObject.SetActive(true);
 		var price = float.Parse(product.price);
+		marketStarterPack.priceList.Clear();
 		marketStarterPack.priceList.Add(price);
 		marketStarterPack.SetActivePrices(true);
 		SetStarterPackInitText();
@@ -289,6 +295,8 @@ public class PanelMarket : MonoBehaviour {
 	
 	private void SetTurtleStone() {
 		var timeValue = this.marketStageTime.value - ((this.marketStageTime.level + 1) * 5);
+		marketTurtleStone.valueList.Clear();
+		marketTurtleStone.priceList.Clear();
 		marketTurtleStone.valueList.Add(timeValue);
 		marketTurtleStone.priceList.Add(0f);
 		
@@ -301,6 +309,7 @@ public class PanelMarket : MonoBehaviour {
 		marketTurtleGolden.connectionLabel.SetActive(false);
 		marketTurtleGolden.button.gameObject.SetActive(true);
 		var price = float.Parse(product.price);
+		marketTurtleGolden.priceList.Clear();
 		marketTurtleGolden.priceList.Add(price);
 		marketTurtleGolden.SetActivePrices(true);
 		SetTurtleGoldenInitText();
@@ -321,6 +330,8 @@ public class PanelMarket : MonoBehaviour {
 		
 		//Configuring levels
 		marketManaBottle.descriptionList.Clear();
+		marketManaBottle.priceList.Clear();
+		marketManaBottle.valueList.Clear();
 		description = string.Format(Lang.Translate(Lang.ManaBottleDescriptionFormat), "50");
 		marketManaBottle.priceList.Add(500f);
 		marketManaBottle.valueList.Add(50);
@@ -354,6 +365,8 @@ public class PanelMarket : MonoBehaviour {
 		
 		//Configuring levels
 		marketStageTime.descriptionList.Clear();
+		marketStageTime.priceList.Clear();
+		marketStageTime.valueList.Clear();
 		description = string.Format(Lang.Translate(Lang.StageTimeDescriptionFormat), "30");
 		marketStageTime.priceList.Add(500f);
 		marketStageTime.valueList.Add(30);
@@ -390,6 +403,8 @@ public class PanelMarket : MonoBehaviour {
 		
 		//Configuring levels
 		marketTimeFreeze.descriptionList.Clear();
+		marketTimeFreeze.priceList.Clear();
+		marketTimeFreeze.valueList.Clear();
 		
 		GameData.FREEZE_RECHARGE = this.marketStageTime.value - ((this.marketStageTime.level + 1) * 5);
 		
@@ -421,6 +436,7 @@ public class PanelMarket : MonoBehaviour {
 		marketCoinPack1.connectionLabel.SetActive(false);
 		marketCoinPack1.button.gameObject.SetActive(true);
 		float price = float.Parse(product.price);
+		marketCoinPack1.priceList.Clear();
 		marketCoinPack1.priceList.Add(price);
 		marketCoinPack1.SetActivePrices(true);
 		marketCoinPack1.ConfigValues();
@@ -440,6 +456,7 @@ public class PanelMarket : MonoBehaviour {
 		marketCoinPack2.connectionLabel.SetActive(false);
 		marketCoinPack2.button.gameObject.SetActive(true);
 		float price = float.Parse(product.price);
+		marketCoinPack2.priceList.Clear();
 		marketCoinPack2.priceList.Add(price);
 		marketCoinPack2.SetActivePrices(true);
 		marketCoinPack2.ConfigValues();
@@ -450,6 +467,7 @@ public class PanelMarket : MonoBehaviour {
 		marketCoinPack3.connectionLabel.SetActive(false);
 		marketCoinPack3.button.gameObject.SetActive(true);
 		float price = float.Parse(product.price);
+		marketCoinPack3.priceList.Clear();
 		marketCoinPack3.priceList.Add(price);
 		marketCoinPack3.SetActivePrices(true);
 		marketCoinPack3.ConfigValues();

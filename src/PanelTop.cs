@@ -107,9 +107,9 @@ public class PanelTop : MonoBehaviour
 		string stringToShow = "0000";
 
 		string pointToString = pointCounter.ToString();
-		// This removes one fewer zero than the number has digits. For example, 42 becomes "000"
-		// plus "42", which shows as 00042.
-		stringToShow = stringToShow.Remove(0, pointToString.Length-1);
+		// This removes one fewer zero than the number has digits, and at most all four. For example,
+		// 42 becomes "000" plus "42", which shows as 00042.
+		stringToShow = stringToShow.Remove(0, Mathf.Min(pointToString.Length-1, stringToShow.Length));
 
 		pointsCounter_txt.text = "<color='#F0F0F0'>" + stringToShow + "</color>" +
 			"<color='#FFFFFF'>" + pointToString+ "</color>";

@@ -92,7 +92,8 @@ public class Translator : MonoBehaviour {
         }
         else
         {
-            Debug.Log("textField not changed: " + textField.name);
+            textField.text = DEFAULT;
+            Debug.Log("textField set to default: " + textField.name);
         }
     }
 

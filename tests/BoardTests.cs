@@ -75,6 +75,10 @@ public class BoardTests
         Assert.True(after.Count == 45 && !after.Contains(p[0]) && !after.Contains(p[1]));
         foreach (KeyValuePair<GemClass, int> g in above) Assert.Equal("r" + (g.Value + 2) + "c" + g.Key.col, g.Key.name);
         Assert.Equal(2, after.Count(g => !before.Contains(g)));
+
+        // a six-digit score is drawn whole
+        Play.Run("call Canvas/PanelTop PanelTop.AddPoints 100000", "wait 2");
+        Assert.EndsWith(">" + Scene.Top.GetPoints() + "</color>", Scene.Top.pointsCounter_txt.text);
     }
 
     [Fact]
@@ -192,6 +196,17 @@ public class BoardTests
         Assert.NotEmpty(area);
         Play.Run("wait " + (GemClass.TIME_BOMB + 2));
         Assert.All(area, n => Assert.True(Gem(n).IsRock(), n));
+
+        // paused and resumed while it glows, it still goes off once, when its glow ends
+        Begin("level=10 showHint=0", 4);
+        bomb = Play.Gems().First(g => g.IsBomb());
+        FieldInfo glow = typeof(GemClass).GetField("counterBombGlow", BindingFlags.NonPublic | BindingFlags.Instance);
+        for (int i = 0; i < 300 && (int)glow.GetValue(bomb) == 20; i++) Play.Run("wait 0.1");
+        int fired = 0;
+        Messenger<GemClass>.AddListener(GemClass.EventOnBombActivate, g => fired += g == bomb ? 1 : 0);
+        Play.Run("key Escape", "key Escape");
+        for (int i = 0; i < 150; i++) UnityEngine.Engine.RunFrame(1f / 60); // 2.5 s on a 60 Hz device
+        Assert.Equal(1, fired);
     }
 
     // Job 4: when a treasure is earned, leftover seconds, mana, a ready freezer and a full tortoise turn into points.

@@ -254,6 +254,26 @@ public class PlayTimeTests
         Drive(() => On(mayan), 90);
         Assert.Equal("2/" + n, mayan.counter.text);
         Assert.Equal(Treasure.GetTreasureObjectById(1).name.ToUpper(), mayan.title.text);
+        // the second treasure's own board; with no move left there the game-over panel shows its stage's treasures
+        Do("tap Canvas/PanelMayan/ButtonContinue", "wait 3");
+        int[,] level = Levels.GetLevelByID(1);
+        string[] types = { GemClass.TYPE_GEM, GemClass.TYPE_ROCK, GemClass.TYPE_ROCK, GemClass.TYPE_MAGIC, GemClass.TYPE_BOMB, GemClass.TYPE_TREASURE };
+        for (int i = 0; i < 6; i++)
+            for (int j = 0; j < 7; j++)
+                if (level[i, j] != 0) Assert.Equal(types[level[i, j]], Magic.Display.Find(Levels.grid[i, j]).GetComponent<GemClass>().type);
+        foreach (GemClass g in Play.Gems().Where(Plain)) g.faceID = 9;
+        GemClass[] p = Pair(18);
+        p[0].faceID = 4;
+        p[1].faceID = 5;
+        Do("drag " + p[0].name + " " + p[1].name);
+        Until(() => On(Scene.Alert), 5);
+        Do("tap Canvas/PanelAlert/ButtonOK");
+        Until(() => Active("Canvas/PanelGameOver"), 4);
+        Play.Run("wait 1");
+        PanelGameOver over = Play.Get<PanelGameOver>("Canvas/PanelGameOver");
+        Assert.Same(Scene.Game.spTreasures[0], over.gem_1.GetComponent<UnityEngine.UI.Image>().sprite);
+        Assert.StartsWith(string.Format(Lang.Translate(Lang.ScoreFormat), StringUtils.GetZeros(Scene.Top.GetPoints(), "0000")), over.message.text);
+        Do("tap Canvas/PanelGameOver/ButtonMap", "wait 2", "tap Canvas/PanelMap/Stage0/Play", "wait 1");
         // on to the last treasure (the game saves no index); its board can run out of moves: play it again
         for (int tries = 0; !Active("Canvas/PanelWin"); tries++)
         {

@@ -103,6 +103,7 @@ public class ShareTests
         Assert.StartsWith("Success Response", fb.lastResponse);
         Assert.Contains("Mobile App Installs", Call("ExecFBActivate"));
         Assert.Contains(Play.Log, l => l.StartsWith("FB.ActivateApp"));
+        Assert.NotEqual(string.Format(Lang.Translate(Lang.FBSuccesfullyCoins), GameData.FACEBOOK_SHARE_COINS), Message); // nothing was shared
         Assert.Equal("Empty Response\n", Call("ExecFBGetDeepLink"));
         Assert.Contains("\"to\":[\"1001\",\"1002\"]", Call("ExecAppRequestAsDirectRequest Join Play 1001,1002"));
         Call("ExecAppLogEvent");

@@ -192,6 +192,8 @@ namespace UnityEngine
 
         public static int Max(int a, int b) => Math.Max(a, b);
 
+        public static int Min(int a, int b) => Math.Min(a, b);
+
         public static int Abs(int value) => Math.Abs(value);
 
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
