@@ -1,4 +1,4 @@
-// The start: the host's commands, one a line, each acting as the player or the device would
+// The host's commands, one a line, each acting as the player or the device would
 // (wait, tap, touch, drag, key, call, notify, show, quit); results and errors go to the writer.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The start: sets the stand-ins up from the options, builds the scene, runs a few frames and then
+// Sets the stand-ins up from the options, builds the scene, runs a few frames and then
 // the commands read from standard input until quit, the end of input or Application.Quit.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The start: builds the scene the Unity editor would have saved (camera, canvas and panels, the game
+// Builds the scene the Unity editor would have saved (camera, canvas and panels, the game
 // object and what it references) with the inspector fields and the button and toggle wiring, and
 // registers the prefabs the scripts load. Art is placeholder sprites named for what they show.
 using System;

@@ -1,4 +1,4 @@
-// Jobs 2-5 (stage, move, special gems and treasure, hints) and the board rules under them, on the host's scene.
+// Playing a stage, moves, special gems and treasure, hints, and the board rules under them, on the host's scene.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,7 +26,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Job2_PlayStage_PopUpBackAsksAndReturns_ContinueLaysTheLevelsBoardAndStartsAll()
+    public void PlayStage_PopUpBackAsksAndReturns_ContinueLaysTheLevelsBoardAndStartsAll()
     {
         Play.Start("level=10 showHelp=0");
         int first = 4 * 3 - 3, id = 10;
@@ -53,7 +53,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Job3_Move_MakingTenExplodesAddsPointsManaSecondsAndRefillsTheBoard()
+    public void Move_MakingTenExplodesAddsPointsManaSecondsAndRefillsTheBoard()
     {
         Begin("level=0", 1);
         Scene.Mana.Spend(20);
@@ -82,7 +82,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Job4_Treasure_ReachingTheBottomIsCollectedEarnsItRaisesTheLevelAndOpensTheNext()
+    public void Treasure_ReachingTheBottomIsCollectedEarnsItRaisesTheLevelAndOpensTheNext()
     {
         Begin("level=0", 1);
         GemClass t = Play.Gems().Single(g => g.IsTreasure());
@@ -100,7 +100,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Job5_Hint_AfterTheHintTimeAnArrowShowsAValidMove()
+    public void Hint_AfterTheHintTimeAnArrowShowsAValidMove()
     {
         Begin("level=0", 1);
         Assert.DoesNotContain("hint:", Play.Show());
@@ -169,7 +169,7 @@ public class BoardTests
         Assert.True(Scene.Mana.bubbleLabel.activeSelf && Scene.Mana.mana == ManaCost.DESTROY_ROCK - 1 && rock.IsRock() && !rock.IsBlack());
     }
 
-    // Job 4: a combo of 5 or more gems makes a magic gem.
+    // A combo of 5 or more gems makes a magic gem.
     [Fact]
     public void Combo_OfFiveOrMore_MakesAMagicGem()
     {
@@ -186,7 +186,7 @@ public class BoardTests
         Assert.Equal(magic + 1, Play.Gems().Count(g => g.IsMagic()));
     }
 
-    // Job 4: an untouched bomb counts down and turns the plain gems of its area to rock.
+    // An untouched bomb counts down and turns the plain gems of its area to rock.
     [Fact]
     public void Bomb_Untouched_CountsDownAndTurnsItsAreaToRock()
     {
@@ -209,7 +209,7 @@ public class BoardTests
         Assert.Equal(1, fired);
     }
 
-    // Job 4: when a treasure is earned, leftover seconds, mana, a ready freezer and a full tortoise turn into points.
+    // When a treasure is earned, leftover seconds, mana, a ready freezer and a full tortoise turn into points.
     [Fact]
     public void TreasureEarned_LeftoverTimeManaFreezerAndTortoiseTurnIntoPoints()
     {

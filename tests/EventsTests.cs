@@ -11,7 +11,7 @@ public class EventsTests
         return text.gameObject.activeSelf ? text.sprite.name : "none";
     }
 
-    // Job 21: queued labels show one after another, each when the Animator's clip sends Continue.
+    // Queued labels show one after another, each when the Animator's clip sends Continue.
     [Fact]
     public void Labels_ShowOneAfterAnotherInTheCurrentLanguage()
     {
@@ -31,7 +31,7 @@ public class EventsTests
         Assert.DoesNotContain(Play.Log, l => l.StartsWith("Exception"));
     }
 
-    // Rule: order kept, nothing lost; repeats dropped except GEM; none after a closing label;
+    // Order kept, nothing lost; repeats dropped except GEM; none after a closing label;
     // each label in the language current when it shows.
     [Fact]
     public void Labels_QueueKeepsOrderAndDropsOnlyRepeatsAndLateComers()
@@ -54,52 +54,52 @@ public class EventsTests
         Assert.Equal("Labels/EN/HURRYUP", LabelShown());
     }
 
-    // Job 22: events by name with 0 to 3 arguments reach their listeners in order; removing works.
+    // Events by name with 0 to 3 arguments reach their listeners in order; removing works.
     [Fact]
     public void Messenger_DeliversZeroToThreeArgumentsInOrderAndRemoves()
     {
         List<string> got = new List<string>();
         Callback first = () => got.Add("a");
         Callback second = () => got.Add("b");
-        Messenger.AddListener("t4.zero", first);
-        Messenger.AddListener("t4.zero", second);
-        Messenger<int>.AddListener("t4.one", x => got.Add("1:" + x));
-        Messenger<int, string>.AddListener("t4.two", (x, y) => got.Add("2:" + x + y));
-        Messenger<int, string, bool>.AddListener("t4.three", (x, y, z) => got.Add("3:" + x + y + z));
+        Messenger.AddListener("test.zero", first);
+        Messenger.AddListener("test.zero", second);
+        Messenger<int>.AddListener("test.one", x => got.Add("1:" + x));
+        Messenger<int, string>.AddListener("test.two", (x, y) => got.Add("2:" + x + y));
+        Messenger<int, string, bool>.AddListener("test.three", (x, y, z) => got.Add("3:" + x + y + z));
 
-        Messenger.Broadcast("t4.zero");
-        Messenger<int>.Broadcast("t4.one", 7);
-        Messenger<int, string>.Broadcast("t4.two", 8, "x");
-        Messenger<int, string, bool>.Broadcast("t4.three", 9, "y", true);
-        Messenger.RemoveListener("t4.zero", first);
-        Messenger.Broadcast("t4.zero");
-        Messenger.RemoveListener("t4.zero", second);
-        Messenger.Broadcast("t4.zero");
+        Messenger.Broadcast("test.zero");
+        Messenger<int>.Broadcast("test.one", 7);
+        Messenger<int, string>.Broadcast("test.two", 8, "x");
+        Messenger<int, string, bool>.Broadcast("test.three", 9, "y", true);
+        Messenger.RemoveListener("test.zero", first);
+        Messenger.Broadcast("test.zero");
+        Messenger.RemoveListener("test.zero", second);
+        Messenger.Broadcast("test.zero");
 
         Assert.Equal(new[] { "a", "b", "1:7", "2:8x", "3:9yTrue", "b" }, got);
-        Assert.False(MessengerInternal.eventTable.ContainsKey("t4.zero"));
+        Assert.False(MessengerInternal.eventTable.ContainsKey("test.zero"));
     }
 
-    // Rule: Messenger refuses unknown removals, REQUIRE_LISTENER with no listener, other signatures.
+    // Messenger refuses unknown removals, REQUIRE_LISTENER with no listener, other signatures.
     [Fact]
     public void Messenger_RefusesUnknownNamesAndOtherSignatures()
     {
         Callback none = () => { };
-        Assert.Throws<MessengerInternal.ListenerException>(() => Messenger.RemoveListener("t4.unknown", none));
-        Assert.Throws<MessengerInternal.BroadcastException>(() => Messenger.Broadcast("t4.unknown", MessengerMode.REQUIRE_LISTENER));
-        Messenger.Broadcast("t4.unknown");
+        Assert.Throws<MessengerInternal.ListenerException>(() => Messenger.RemoveListener("test.unknown", none));
+        Assert.Throws<MessengerInternal.BroadcastException>(() => Messenger.Broadcast("test.unknown", MessengerMode.REQUIRE_LISTENER));
+        Messenger.Broadcast("test.unknown");
 
-        Messenger<int>.AddListener("t4.sig", x => { });
-        Assert.Throws<MessengerInternal.ListenerException>(() => Messenger.AddListener("t4.sig", none));
-        Assert.Throws<MessengerInternal.ListenerException>(() => Messenger<string>.AddListener("t4.sig", s => { }));
-        Assert.Throws<MessengerInternal.ListenerException>(() => Messenger.RemoveListener("t4.sig", none));
-        Assert.Throws<MessengerInternal.BroadcastException>(() => Messenger.Broadcast("t4.sig"));
-        Assert.Throws<MessengerInternal.BroadcastException>(() => Messenger<int, int>.Broadcast("t4.sig", 1, 2));
-        Assert.Throws<MessengerInternal.BroadcastException>(() => Messenger<string>.Broadcast("t4.sig", "x", MessengerMode.REQUIRE_LISTENER));
-        Messenger<int>.Broadcast("t4.sig", 1, MessengerMode.REQUIRE_LISTENER);
+        Messenger<int>.AddListener("test.sig", x => { });
+        Assert.Throws<MessengerInternal.ListenerException>(() => Messenger.AddListener("test.sig", none));
+        Assert.Throws<MessengerInternal.ListenerException>(() => Messenger<string>.AddListener("test.sig", s => { }));
+        Assert.Throws<MessengerInternal.ListenerException>(() => Messenger.RemoveListener("test.sig", none));
+        Assert.Throws<MessengerInternal.BroadcastException>(() => Messenger.Broadcast("test.sig"));
+        Assert.Throws<MessengerInternal.BroadcastException>(() => Messenger<int, int>.Broadcast("test.sig", 1, 2));
+        Assert.Throws<MessengerInternal.BroadcastException>(() => Messenger<string>.Broadcast("test.sig", "x", MessengerMode.REQUIRE_LISTENER));
+        Messenger<int>.Broadcast("test.sig", 1, MessengerMode.REQUIRE_LISTENER);
     }
 
-    // Job 23: press, move, release reach the ButtonEventManager under the pointer (the freezer's
+    // Press, move, release reach the ButtonEventManager under the pointer (the freezer's
     // bubble while charging); the right button is filtered out.
     [Fact]
     public void PointerEvents_ReachTheButtonUnderThePointerThroughTheMouseFilter()
@@ -131,7 +131,7 @@ public class EventsTests
         Engine.RunFrame();
     }
 
-    // Job 24: GemAnim's animation events stop the clip, square the flip and broadcast ON_GEM_ROTATION.
+    // GemAnim's animation events stop the clip, square the flip and broadcast ON_GEM_ROTATION.
     [Fact]
     public void GemFlip_EventsStopTheClipSquareTheFlipAndBroadcast()
     {

@@ -25,7 +25,7 @@ public class MarketTests
     }
 
     [Fact]
-    public void Job12_UpgradesBoughtAtListedPrices_ChangeTheNextGame()
+    public void UpgradesBoughtAtListedPrices_ChangeTheNextGame()
     {
         OpenMarket("coins=5000 level=9");
         int coins = Coins;
@@ -56,7 +56,7 @@ public class MarketTests
     }
 
     [Fact]
-    public void Job13_StoreItems_PricedByTheStore_UnpaidBuyErrors_UnreachableSaysSo_StarterRefused()
+    public void StoreItems_PricedByTheStore_UnpaidBuyErrors_UnreachableSaysSo_StarterRefused()
     {
         OpenMarket("coins=5000", () => OpenIAB.price = "$4.56");
         foreach (MarketItem item in new[] { M.marketCoinPack1, M.marketCoinPack2, M.marketCoinPack3, M.marketStarterPack, M.marketTurtleGolden })
@@ -88,7 +88,7 @@ public class MarketTests
     }
 
     [Fact]
-    public void Job14_RewardedAd_OncePerDayInMarket_VideoAdAfterGameOversPastFirstStages()
+    public void RewardedAd_OncePerDayInMarket_VideoAdAfterGameOversPastFirstStages()
     {
         OpenMarket("coins=300");
         Play.Run("tap Canvas/PanelMarket/ButtonAds");

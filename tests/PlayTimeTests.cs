@@ -191,7 +191,7 @@ public class PlayTimeTests
         Assert.Contains("faces: Gems/Arabigo/", Play.Show());
         Do(new[] { "Effects", "Music", "Hints", "Mayan" }.Select(k => "tap Canvas/PanelPause/Toggle" + k).ToArray());
         Assert.Equal("0 0 0 1", string.Join(" ", new[] { "soundFX", "soundMusic", "showHint", "isMayan" }.Select(k => PlayerPrefs.GetInt(k))));
-        var fx = (AudioSource)typeof(MayaSounds).GetField("fxSource", (System.Reflection.BindingFlags)40).GetValue(null); // NonPublic|Static
+        var fx = (AudioSource)typeof(MayaSounds).GetField("fxSource", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
         Assert.True(fx.mute);
         string screen = Play.Show();
         Assert.DoesNotContain("hint:", screen);

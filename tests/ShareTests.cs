@@ -15,7 +15,7 @@ public class ShareTests
     }
 
     [Fact]
-    public void Job16_CreditsAndMoreGames_OpenAndClose_CodesOpenStorePages()
+    public void CreditsAndMoreGames_OpenAndClose_CodesOpenStorePages()
     {
         Map();
         GameObject credits = Commands.Find("Canvas/PanelCredits"), more = Commands.Find("Canvas/PanelMoreGames");
@@ -42,7 +42,7 @@ public class ShareTests
     }
 
     [Fact]
-    public void Job17_ShareFromMap_PaysOnOK_FailedCheckAlerts_InvitePaysPerFriend()
+    public void ShareFromMap_PaysOnOK_FailedCheckAlerts_InvitePaysPerFriend()
     {
         Map();
         Play.Run("tap Canvas/PanelMap/ButtonShare");
@@ -89,7 +89,7 @@ public class ShareTests
     }
 
     [Fact]
-    public void Job18_FacebookCalls_ReachTheServiceAndComeBackThroughTheirCallbacks()
+    public void FacebookCalls_ReachTheServiceAndComeBackThroughTheirCallbacks()
     {
         Map();
         FacebookConnect fb = Scene.Facebook;
@@ -116,7 +116,7 @@ public class ShareTests
     }
 
     [Fact]
-    public void Job19_PushWithEarnCoins_AlertsItsMessage_OKAddsAndMapCountsUp()
+    public void PushWithEarnCoins_AlertsItsMessage_OKAddsAndMapCountsUp()
     {
         Map();
         int gift = 250;

@@ -9,7 +9,7 @@ using Xunit;
 
 public class StartTests
 {
-    // Job 1, through the real host process: saved prefs in, the map and coins it prints out.
+    // Through the real host process: saved prefs in, the map and coins it prints out.
     [Fact]
     public void Start_LoadsSavedDataAndOpensTheMapUpToTheSavedLevel()
     {
@@ -53,7 +53,7 @@ public class StartTests
         }
     }
 
-    // Job 15: settings from the map are saved; EN/ES/PT switch texts, images and labels.
+    // Settings from the map are saved; EN/ES/PT switch texts, images and labels.
     [Fact]
     public void Settings_TogglesAreSavedAndTheLanguageSwitchesEveryText()
     {
@@ -82,7 +82,7 @@ public class StartTests
         }
     }
 
-    // Job 20: Escape closes the map's side panel, else asks to quit; goes back from the market; pauses the game.
+    // Escape closes the map's side panel, else asks to quit; goes back from the market; pauses the game.
     [Fact]
     public void Escape_ClosesPanelsAsksToQuitLeavesMarketAndPausesTheGame()
     {
@@ -124,7 +124,7 @@ public class StartTests
         Assert.True(Scene.Map.gameObject.activeSelf);
     }
 
-    // Rule: PanelTop counts the points up in steps of a tenth of the gap and stops at the exact total.
+    // PanelTop counts the points up in steps of a tenth of the gap and stops at the exact total.
     [Fact]
     public void PanelTop_CountsPointsUpToTheTotal()
     {
@@ -151,7 +151,7 @@ public class StartTests
         return int.Parse(Regex.Replace(Scene.Top.pointsCounter_txt.text, "<[^>]*>", ""));
     }
 
-    // Rule: Lang.SetLanguageByString takes EN/ES/PT exactly, anything else is EN; Translators follow.
+    // Lang.SetLanguageByString takes EN/ES/PT exactly, anything else is EN; Translators follow.
     [Fact]
     public void Lang_SetLanguageByString_SetsBothDefaultsAndUpdatesTranslators()
     {
