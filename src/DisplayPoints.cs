@@ -48,30 +48,30 @@ public class DisplayPoints{
 	public ArrayList GetAllRowColInLastRow(){
 		ArrayList newgemsList = new ArrayList();
 		for( int x=1;x<=cols.Count ;x++){
-		   ArrayList ks =  GetAllRowColByCol(x);
-		   RowCol rc = (RowCol)ks[ks.Count-1];
+		   ArrayList colPoints =  GetAllRowColByCol(x);
+		   RowCol rc = (RowCol)colPoints[colPoints.Count-1];
 			newgemsList.Add(rc);
 		}
 		return newgemsList;
 	}
 	
 	public bool IsLastRowInCol(int rowSelected, int colToSearch){		
-		ArrayList ks =  GetAllRowColByCol(colToSearch);			
-		RowCol rc = (RowCol)ks[ks.Count-1];
+		ArrayList colPoints =  GetAllRowColByCol(colToSearch);			
+		RowCol rc = (RowCol)colPoints[colPoints.Count-1];
 		
 		return rowSelected == rc.row;
 	}
 	
 	public string GetFirstGemNameInCol(int colToSearch){
-		ArrayList ks =  GetAllRowColByCol(colToSearch);			
-		RowCol rc = (RowCol)ks[0];		
+		ArrayList colPoints =  GetAllRowColByCol(colToSearch);			
+		RowCol rc = (RowCol)colPoints[0];		
 		string name = "r"+rc.row+"c"+rc.col;			
 		return name;
 	}
 	
 	public string GetLastGemNameInCol(int colToSearch){
-		ArrayList ks =  GetAllRowColByCol(colToSearch);			
-		RowCol rc = (RowCol)ks[ks.Count-1];		
+		ArrayList colPoints =  GetAllRowColByCol(colToSearch);			
+		RowCol rc = (RowCol)colPoints[colPoints.Count-1];		
 		string name = "r"+rc.row+"c"+rc.col;			
 		return name;
 	}

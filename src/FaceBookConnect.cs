@@ -759,9 +759,9 @@ public sealed class FacebookConnect : FBBase
         }
     }
 
-    private void HandleOnConnectionStatus(bool status)
+    private void HandleOnConnectionStatus(bool isConnected)
     {
-        if (status)
+        if (isConnected)
         {
             Debug.Log("CONNECTION OK");
             ExecFBScreenshotCheckInternet();

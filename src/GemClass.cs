@@ -1004,8 +1004,8 @@ public class GemClass : MonoBehaviour
 	private IEnumerator Shaking() {
 		while (this.shaking) {
 			if (this.gem) {
-				float delay = UnityEngine.Random.Range(0f, 2f);
-				this.gem.localPosition = new Vector3(this.shakingV2.x + delay, this.shakingV2.y + delay, this.gem.localPosition.z);
+				float offset = UnityEngine.Random.Range(0f, 2f);
+				this.gem.localPosition = new Vector3(this.shakingV2.x + offset, this.shakingV2.y + offset, this.gem.localPosition.z);
 			}	
 			yield return null;
 		}

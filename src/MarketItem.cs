@@ -121,10 +121,10 @@ public class MarketItem : MonoBehaviour {
 			for ( int i = 0; i < upgradeLevels.Length; i ++ ){
 				GameObject upgradeLevel = upgradeLevels[i];
 				GameObject icon = upgradeLevel.transform.FindChild ( "Icon" ).gameObject;
-				Text   	   value= upgradeLevel.transform.FindChild ( "Text" ).GetComponent<Text>();
+				Text   	   levelText= upgradeLevel.transform.FindChild ( "Text" ).GetComponent<Text>();
 				if( i <= _level ){
 					icon.SetActive ( true );
-					value.text = string.Empty;
+					levelText.text = string.Empty;
 					completeUpgradeLevels ++;
 				}else{
 					icon.SetActive ( false );

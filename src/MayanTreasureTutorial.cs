@@ -74,9 +74,9 @@ public class MayanTreasureTutorial : MonoBehaviour
         {            
             _maxGemsCollected = value;
 
-			int a = maxGemsCollectedTotal - _maxGemsCollected;
+			int gemsCollected = maxGemsCollectedTotal - _maxGemsCollected;
 			
-			string b = a + "/" + maxGemsCollectedTotal;
+			string b = gemsCollected + "/" + maxGemsCollectedTotal;
 			
 			panelTop.gemsCounter_txt.text = b;
 			
@@ -641,12 +641,12 @@ public class MayanTreasureTutorial : MonoBehaviour
 
     void SetFinalValues( bool isEarn = false )
     {
-        int gemsLeft = maxGemsCollectedTotal - _maxGemsCollected;
+        int gemsCollected = maxGemsCollectedTotal - _maxGemsCollected;
         
         GameSets.Instance.score = panelTop.GetPoints();        
         float coinPercent = GameData.COIN_BY_POINTS_PERCENT * GameSets.Instance.stage;
         GameSets.Instance.coins += (int) ( GameSets.Instance.score * coinPercent );        
-        GameSets.Instance.coins += ( gemsLeft * GameData.COIN_GEM_EARN );        
+        GameSets.Instance.coins += ( gemsCollected * GameData.COIN_GEM_EARN );        
         
         float mm = 1;
         
@@ -1498,34 +1498,34 @@ public class MayanTreasureTutorial : MonoBehaviour
         Vector3 originPosition = gemGO.transform.localPosition;        
         
         int counter = 0;
-        int MOD = 44;
+        int oddColOffset = 44;
         
-        int j;
+        int firstRow;
         int x = 0;
-        int begin = 0;
+        int lastRow = 0;
 
         float forecastX = 0;
         float forecastY = 0;
         float forecast = 0;
         
-        j = 1;        
-        for (x = j; x <= cols; x++)
+        firstRow = 1;        
+        for (x = firstRow; x <= cols; x++)
         {
             forecastY = 0;
             if (x % 2 == 0)            
             {
                 forecast = 0;
-                begin = rows;
-                j = 1;
+                lastRow = rows;
+                firstRow = 1;
             }            
             else
             {
-                forecast = MOD;
-                begin = rows - 1;
-                j = 2;
+                forecast = oddColOffset;
+                lastRow = rows - 1;
+                firstRow = 2;
             }            
 
-            for (int i = j; i <= begin; i += 2 )
+            for (int i = firstRow; i <= lastRow; i += 2 )
             {                
                 counter++;
                 gemGO = Instantiate( gemGO ) as GameObject;
@@ -2064,10 +2064,10 @@ public class MayanTreasureTutorial : MonoBehaviour
         int total = arrayALL.Count;
         MayaSounds.playFX( MayaSounds.ROCK_FALLING1);
         
-        foreach( Hashtable hte in arrayALL )
+        foreach( Hashtable entry in arrayALL )
         {            
-            int rowFinal = int.Parse( hte["row"].ToString() );
-            string srtName = hte["name"].ToString();     
+            int rowFinal = int.Parse( entry["row"].ToString() );
+            string srtName = entry["name"].ToString();     
             
             Transform gemGO = (Transform)displayGems.transform.Find( srtName );            
             GemClass gemClass = GetGemClass( gemGO.gameObject );
@@ -2905,16 +2905,16 @@ public class MayanTreasureTutorial : MonoBehaviour
         ShowSnake();        
     }
 
-    void MagicObsidian( ArrayList onlyBombs)
+    void MagicObsidian( ArrayList gems)
     {
-        foreach( GemClass bomb in onlyBombs)
+        foreach( GemClass gClass in gems)
         {
-            bomb.CancelBomb();            
-            bomb.ApplyMagicToBlack();
-            ShowRay( bomb );
+            gClass.CancelBomb();            
+            gClass.ApplyMagicToBlack();
+            ShowRay( gClass );
         }
         
-        AddResourcesByTotalGem( onlyBombs.Count, true );
+        AddResourcesByTotalGem( gems.Count, true );
     }
 
     void MagicGold( ArrayList onlyMagics)
@@ -2928,14 +2928,14 @@ public class MayanTreasureTutorial : MonoBehaviour
     }
 
     
-    void MagicAny( ArrayList onlyMagics)
+    void MagicAny( ArrayList gems)
     {
-        foreach( GemClass magic in onlyMagics)
+        foreach( GemClass gClass in gems)
         {
-            ApplyMagic( magic );            
+            ApplyMagic( gClass );            
         }
         
-        AddResourcesByTotalGem( onlyMagics.Count, false );
+        AddResourcesByTotalGem( gems.Count, false );
     }
 
     #endregion    
@@ -3518,7 +3518,7 @@ public class MayanTreasureTutorial : MonoBehaviour
     {
         ArrayList table = new ArrayList();
         ArrayList gemsListByColor = SearchGemsByNumber( id );
-        int temp = theNumber - id;        
+        int pairFaceID = theNumber - id;        
         foreach( GemClass gClass in gemsListByColor )
         {
             ArrayList affected = Magic.GetListAffected(gClass, 5); // 3x3        
@@ -3530,7 +3530,7 @@ public class MayanTreasureTutorial : MonoBehaviour
                 if ( theGem.IsGem() &&
                      theGem.IsBlocked() == false &&
                      theGem.IsHelp() == false &&
-                     theGem.faceID == temp )
+                     theGem.faceID == pairFaceID )
                 {
                     table.Add( gClass );
                     table.Add( theGem );
@@ -3560,18 +3560,18 @@ public class MayanTreasureTutorial : MonoBehaviour
 
     ArrayList GetAllGemsByType( string type )
     {        
-        ArrayList onlyBlocked = new ArrayList();       
+        ArrayList gemsOfType = new ArrayList();       
         ArrayList table = GetAllGems();        
         
         foreach( GemClass g in table )
         {                        
             if ( g.type == type )
             {                
-                onlyBlocked.Add( g );
+                gemsOfType.Add( g );
             }            
         }
 
-        return onlyBlocked;
+        return gemsOfType;
     }
     
     ArrayList GetAllGems()

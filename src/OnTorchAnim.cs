@@ -7,8 +7,8 @@ public class OnTorchAnim : MonoBehaviour {
 	}
 	
 	public void StartTorch () {
-		float initialPos = UnityEngine.Random.Range(0, 1f);
-		Invoke("Active", initialPos);
+		float delay = UnityEngine.Random.Range(0, 1f);
+		Invoke("Active", delay);
 	}
 	
 	void Active(){

@@ -231,8 +231,8 @@ public class PanelMap : MonoBehaviour {
 		// the gems cover, so 30 sprites and level 30 give 11, capped to 10.
 		bool finished = UserData.Instance.level == spGems.Length;
 		int userStages = (int)System.Math.Ceiling((double)((UserData.Instance.level+1)/3f));
-		int totalGems = (int)(spGems.Length/3f);
-		if(userStages >= totalGems)  userStages = totalGems;
+		int totalStages = (int)(spGems.Length/3f);
+		if(userStages >= totalStages)  userStages = totalStages;
 
 		float normalGrey = (1/4f);
 		foreach(MapStage m in stages)
@@ -247,13 +247,13 @@ public class PanelMap : MonoBehaviour {
 				
 				Transform fade = m.door.transform.FindChild("lock");
 				Transform torch = m.door.transform.FindChild("torch");
-				Transform torch2 = m.doorDestroyed.transform.parent.Find("GuyTorch");
-				OnTorchAnim doorTorch = torch2.GetComponent<OnTorchAnim>();
-				torch2.gameObject.SetActive(false);
+				Transform guyTorch = m.doorDestroyed.transform.parent.Find("GuyTorch");
+				OnTorchAnim doorTorch = guyTorch.GetComponent<OnTorchAnim>();
+				guyTorch.gameObject.SetActive(false);
 
 				// True for stages before the current one, which get a destroyed door, lit torch
 				// and play button; later stages keep door and lock.
-				bool m_locked = m.level < userStages;
+				bool isPassed = m.level < userStages;
 
 				if(finished)
 				{
@@ -262,17 +262,17 @@ public class PanelMap : MonoBehaviour {
 
 					m.door.gameObject.SetActive(false);
 					m.doorDestroyed.SetActive(true);		
-					torch2.gameObject.SetActive(true);	
+					guyTorch.gameObject.SetActive(true);	
 					doorTorch.StartTorch();
 					fade.gameObject.SetActive(false);
 				}else{
 					m.guy.gameObject.SetActive(inMyCurrentStage);
-					m.play.gameObject.SetActive(m_locked);					
-					m.door.gameObject.SetActive(!m_locked);
-					m.doorDestroyed.SetActive(m_locked);
-					torch2.gameObject.SetActive(m_locked);
-					if(m_locked)doorTorch.StartTorch();
-					fade.gameObject.SetActive(!m_locked);	
+					m.play.gameObject.SetActive(isPassed);					
+					m.door.gameObject.SetActive(!isPassed);
+					m.doorDestroyed.SetActive(isPassed);
+					guyTorch.gameObject.SetActive(isPassed);
+					if(isPassed)doorTorch.StartTorch();
+					fade.gameObject.SetActive(!isPassed);	
 				}
 
 				// The current stage gets the figure, the glowing play button and the animated
@@ -284,7 +284,7 @@ public class PanelMap : MonoBehaviour {
 					fade.gameObject.SetActive(false);	
 					m.shadow.gameObject.SetActive(false);	
 					SetImageButtonPlay(m.play);
-					torch2.gameObject.SetActive(inMyCurrentStage);
+					guyTorch.gameObject.SetActive(inMyCurrentStage);
 					doorTorch.StartTorch();
 					torch.gameObject.SetActive(false);
 				}
@@ -300,16 +300,16 @@ public class PanelMap : MonoBehaviour {
 				m.guy.gameObject.SetActive(false);
 				m.shadow.gameObject.SetActive(true);
 				Transform _torch = m.guy.transform.parent.FindChild("torch");
-				Transform _torch2 = m.guy.transform.parent.FindChild("GuyTorchMayan");
-				OnTorchAnim firstTorch = _torch2.GetComponent<OnTorchAnim>();
-				_torch2.gameObject.SetActive(false);
+				Transform guyTorchMayan = m.guy.transform.parent.FindChild("GuyTorchMayan");
+				OnTorchAnim firstTorch = guyTorchMayan.GetComponent<OnTorchAnim>();
+				guyTorchMayan.gameObject.SetActive(false);
 				_torch.gameObject.SetActive(true);
 
 				// When all levels are done, the level 0 stage gets the figure and glowing play
 				// button, and the scroll targets one past the last stage.
 				if(finished)
 				{
-					_torch2.gameObject.SetActive(true);
+					guyTorchMayan.gameObject.SetActive(true);
 					firstTorch.StartTorch();
 					_torch.gameObject.SetActive(false);
 					m.play.gameObject.SetActive(true);
