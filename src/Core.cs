@@ -11,8 +11,7 @@ public class Core {
 	public static ArrayList sameNumbers  = new ArrayList();
 	
 	public static bool ValidateRowCol(GemClass gemBegan, GemClass gemEnded){
-		bool isCorrect = ValidateRowColHexa( gemBegan,  gemEnded);
-		return isCorrect;
+		return ValidateRowColHexa( gemBegan,  gemEnded);
 	}
 	
 	static bool ValidateRowColHexa(GemClass gemBegan, GemClass gemEnded){
@@ -240,7 +239,7 @@ public class Core {
 	
 	
 	public static string GetHintPosition(RowCol rcBegan, RowCol rcEnded){
-		string v = string.Empty;;
+		string v = string.Empty;
 		
 		if(rcEnded.col == rcBegan.col){
 			if(rcEnded.row < rcBegan.row){

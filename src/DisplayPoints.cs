@@ -39,8 +39,7 @@ public class DisplayPoints{
 	}
 	
 	public ArrayList GetAllRowColByCol(int col){			
-		ArrayList al =  (ArrayList)pointsByCol["c_"+col];		
-		return al;
+		return (ArrayList)pointsByCol["c_"+col];
 	}
 	
 	//Verificar colunas e linhas para possibilitar o
@@ -65,15 +64,13 @@ public class DisplayPoints{
 	public string GetFirstGemNameInCol(int colToSearch){
 		ArrayList colPoints =  GetAllRowColByCol(colToSearch);			
 		RowCol rc = (RowCol)colPoints[0];		
-		string name = "r"+rc.row+"c"+rc.col;			
-		return name;
+		return "r"+rc.row+"c"+rc.col;
 	}
 	
 	public string GetLastGemNameInCol(int colToSearch){
 		ArrayList colPoints =  GetAllRowColByCol(colToSearch);			
 		RowCol rc = (RowCol)colPoints[colPoints.Count-1];		
-		string name = "r"+rc.row+"c"+rc.col;			
-		return name;
+		return "r"+rc.row+"c"+rc.col;
 	}
 	
 	public ArrayList GetListAllPoints(){

@@ -273,9 +273,8 @@ public sealed class FacebookConnect : FBBase
 
         Dictionary<string, object> responseObj = Json.Deserialize(result.Text) as Dictionary<string, object>;
 
-        object parsedJsonObject = 0;
-        bool statusError = false;
-        statusError = responseObj != null && responseObj.TryGetValue("cancelled", out parsedJsonObject);
+        object parsedJsonObject;
+        bool statusError = responseObj != null && responseObj.TryGetValue("cancelled", out parsedJsonObject);
         if (!statusError && responseObj != null)
         {
             statusError = responseObj.TryGetValue("error_code", out parsedJsonObject);
@@ -456,9 +455,8 @@ public sealed class FacebookConnect : FBBase
 
         Dictionary<string, object> responseObj = Json.Deserialize (result.Text) as Dictionary<string, object>;
 
-        object parsedJsonObject = 0;
-        bool statusError = false;
-        statusError = responseObj != null && responseObj.TryGetValue("cancelled", out parsedJsonObject);
+        object parsedJsonObject;
+        bool statusError = responseObj != null && responseObj.TryGetValue("cancelled", out parsedJsonObject);
         if (!statusError && responseObj != null)
         {
             statusError = responseObj.TryGetValue("error_code", out parsedJsonObject);

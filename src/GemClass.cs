@@ -1045,9 +1045,7 @@ public class GemClass : MonoBehaviour
 	}
 	
 	public int ApplyMagic(int idCoinGem) {
-		int val = (int)idCoinGem;
-		
-		int id = this.faceID + val;
+		int id = this.faceID + idCoinGem;
 		if (id > Types.Black) {
 			this.Block();
 			return this.faceID;

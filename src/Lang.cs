@@ -244,8 +244,7 @@ public class Lang : MonoBehaviour
     /// </summary>
     public static string Translate(string[] text)
     {
-        string txt = text[(int)LANGUAGE_DEFAULT];
-        return txt;
+        return text[(int)LANGUAGE_DEFAULT];
     }
     
     /// <summary>
@@ -255,7 +254,6 @@ public class Lang : MonoBehaviour
     /// </summary>
     public static string Translate(int id, string[,] text)
     {
-        string txt = text[id, (int)LANGUAGE_DEFAULT];
-        return txt;
+        return text[id, (int)LANGUAGE_DEFAULT];
     }
 }

@@ -140,13 +140,11 @@ public class ManaClass : MonoBehaviour {
 	}
 	
 	public float GetManaPercentage(){
-		float m = (float)_mana / (float)_maxMana;		
-		return m;
+		return (float)_mana / (float)_maxMana;
 	}
 	
 	public float GetManaPercentageUsed(){
-		float m = (float)GetManaUsed() / (float)_maxMana;		
-		return m;
+		return (float)GetManaUsed() / (float)_maxMana;
 	}
 	
 	public bool Spend(int value){

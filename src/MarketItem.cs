@@ -32,22 +32,19 @@ public class MarketItem : MonoBehaviour {
 
 	public float price {
 		get{
-			int lev = level;
-			return priceList[lev];
+			return priceList[level];
 		}
 	}
 
 	public string description {
 		get{
-			int lev = level;
-			return descriptionList[lev];
+			return descriptionList[level];
 		}
 	}
 
 	public int value {
 		get{
-			int lev = level;
-			return valueList[lev];
+			return valueList[level];
 		}
 	}
 

@@ -76,9 +76,7 @@ public class MayanTreasureTutorial : MonoBehaviour
 
 			int gemsCollected = maxGemsCollectedTotal - _maxGemsCollected;
 			
-			string b = gemsCollected + "/" + maxGemsCollectedTotal;
-			
-			panelTop.gemsCounter_txt.text = b;
+			panelTop.gemsCounter_txt.text = gemsCollected + "/" + maxGemsCollectedTotal;
 			
             if ( _maxGemsCollected <= 0 )                
                 TresureEarned();                
@@ -595,8 +593,7 @@ public class MayanTreasureTutorial : MonoBehaviour
                    
                    if ( this.mmGemsContinues > 0 )
                    {
-                       int coins = GameSets.Instance.coins;
-                       panelProgressPopUP.SetCoinsEarned( coins );
+                       panelProgressPopUP.SetCoinsEarned( GameSets.Instance.coins );
                    }
                }
             }
@@ -610,8 +607,7 @@ public class MayanTreasureTutorial : MonoBehaviour
                     
                     if (this.mmGemsContinues > 0)
                     {
-                        int coins = GameSets.Instance.coins;                        
-                        panelProgressPopUP.SetCoinsEarned(coins);
+                        panelProgressPopUP.SetCoinsEarned(GameSets.Instance.coins);
                     }
                 }
             }
@@ -694,8 +690,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         if ( UserData.Instance.isMayan )        
             GameSets.Instance.coins += GameData.COINS_MAYAN_LEVEL;            
         
-        float result = GameSets.Instance.coins * mm;
-        GameSets.Instance.coins = (int) result;
+        GameSets.Instance.coins = (int) ( GameSets.Instance.coins * mm );
         UserData.Instance.coins += GameSets.Instance.coins;        
     }
                
@@ -1508,8 +1503,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         float forecastY = 0;
         float forecast = 0;
         
-        firstRow = 1;        
-        for (x = firstRow; x <= cols; x++)
+        for (x = 1; x <= cols; x++)
         {
             forecastY = 0;
             if (x % 2 == 0)            
@@ -1604,7 +1598,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         if (Input.touchCount == 1)        
         {            
             Touch touch = Input.touches[0];
-            Ray ray = Camera.main.ScreenPointToRay( (Vector3)touch.position );
+            Ray ray = Camera.main.ScreenPointToRay( touch.position );
             Physics.Raycast( ray, out hit );
             
             if (touch.phase == TouchPhase.Began)            
@@ -1777,8 +1771,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         Transform theGem = hit.transform;           
         GemClass gClass = GetGemClass( theGem.gameObject );  
         
-        bool special = gClass.IsSpecial();
-        if ( special )
+        if ( gClass.IsSpecial() )
         {
             Null();
             return;
@@ -2061,7 +2054,6 @@ public class MayanTreasureTutorial : MonoBehaviour
     #region FALLING GEMS TO BLACK INPLACE
     void FallingByList(ArrayList arrayALL)
     {        
-        int total = arrayALL.Count;
         MayaSounds.playFX( MayaSounds.ROCK_FALLING1);
         
         foreach( Hashtable entry in arrayALL )
@@ -2069,11 +2061,10 @@ public class MayanTreasureTutorial : MonoBehaviour
             int rowFinal = int.Parse( entry["row"].ToString() );
             string srtName = entry["name"].ToString();     
             
-            Transform gemGO = (Transform)displayGems.transform.Find( srtName );            
+            Transform gemGO = displayGems.transform.Find( srtName );            
             GemClass gemClass = GetGemClass( gemGO.gameObject );
             gemClass.SetMoveToRow( rowFinal );
             
-            total -= 1;            
             string name = gemClass.GetNameWhereGo();                        
             Vector2 point = dp.GetPointByName( name );
             
@@ -2236,9 +2227,7 @@ public class MayanTreasureTutorial : MonoBehaviour
 
     void AddGemOrRock( GemClass gClass )
     {
-        bool statusRock = this.GetStatusAddRocks();
-        
-        if ( statusRock )
+        if ( this.GetStatusAddRocks() )
             gClass.ToRock();
         else
             gClass.ToRandom();
@@ -2246,7 +2235,6 @@ public class MayanTreasureTutorial : MonoBehaviour
 
     bool GetStatusAddRocks()
     {
-        bool r = false;
         int i = UnityEngine.Random.Range(1, 1000);
         
         int iTreasureActual = treasureActualID + 1;        
@@ -2257,12 +2245,7 @@ public class MayanTreasureTutorial : MonoBehaviour
             percent = 1.0f;            
 
         int result = (int) ( 300 * percent );
-        if ( i < result )
-        {            
-            r = true;            
-        }
-
-        return r;
+        return i < result;
     }
 
     void WaitNewTreasureEarned()
@@ -2290,8 +2273,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         // MANA
         if ( mana.mana > 0 )
         {
-            if ( mana.mana > 0 )
-                pointsExtra = mana.mana * GameData.MM_MANA;                
+            pointsExtra = mana.mana * GameData.MM_MANA;                
 
             AddPoints( pointsExtra );
             mana.Empty();
@@ -2624,7 +2606,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         
         foreach( string name in list )
         {
-            Transform gemGO = (Transform)displayGems.transform.Find( name );
+            Transform gemGO = displayGems.transform.Find( name );
             
             if ( !gemGO )            
                 continue;            
@@ -2681,7 +2663,7 @@ public class MayanTreasureTutorial : MonoBehaviour
     {        
         foreach( string name in list )
         {
-            Transform gemGO = (Transform)displayGems.transform.Find( name );
+            Transform gemGO = displayGems.transform.Find( name );
             
             if ( !gemGO )            
                 continue;            
@@ -2892,7 +2874,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         ArrayList lastRowLis = dp.GetAllRowColInLastRow();
         foreach(RowCol lastRow in lastRowLis)
         {
-            Transform gemGO = (Transform)displayGems.transform.Find( lastRow.name );
+            Transform gemGO = displayGems.transform.Find( lastRow.name );
             if ( gemGO != null )
             {
                 GemClass gemClass = GetGemClass( gemGO.gameObject );                
@@ -3033,8 +3015,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         if ( this.eventEnabled == false )
             return false;
         
-        bool status = true;        
-        status = ( gHintBegan && gHintEnded );       
+        bool status = ( gHintBegan && gHintEnded );       
         if ( !status )
             return false;
 
@@ -3212,7 +3193,7 @@ public class MayanTreasureTutorial : MonoBehaviour
 
         string name = "r13c4";
         Debug.Log( "r13c4" );
-        Transform gemGO = (Transform)displayGems.transform.Find( name );
+        Transform gemGO = displayGems.transform.Find( name );
         if ( gemGO != null )
         {
             GemClass gemClass = GetGemClass( gemGO.gameObject );
@@ -3524,7 +3505,7 @@ public class MayanTreasureTutorial : MonoBehaviour
             ArrayList affected = Magic.GetListAffected(gClass, 5); // 3x3        
             foreach( string name in affected )
             {
-                Transform gemGO = (Transform)displayGems.transform.Find( name );
+                Transform gemGO = displayGems.transform.Find( name );
                 GemClass theGem = GetGemClass( gemGO.gameObject );
                 
                 if ( theGem.IsGem() &&
@@ -3581,7 +3562,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         
         foreach( string name in listAllPoints )
         {
-            Transform gemGO = (Transform)displayGems.transform.Find( name );
+            Transform gemGO = displayGems.transform.Find( name );
 
             if ( !gemGO )            
                 continue;            
@@ -3635,8 +3616,7 @@ public class MayanTreasureTutorial : MonoBehaviour
             {
                 int type = data[i,j];
                 string name = Levels.grid[i,j];
-                displayGems.transform.Find( name );
-                Transform gemGO = (Transform)displayGems.transform.Find( name );
+                Transform gemGO = displayGems.transform.Find( name );
                 if ( gemGO == null)
                     break;                
                 
@@ -3698,7 +3678,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         if ( r13c2 != 0 )
         {
             name = "r13c2";
-            gemGO = (Transform)displayGems.transform.Find( name );
+            gemGO = displayGems.transform.Find( name );
             if ( gemGO != null )
             {
                 GemClass gClass = GetGemClass( gemGO.gameObject );                
@@ -3711,7 +3691,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         if ( r13c4 != 0 )
         {
             name = "r13c4";
-            gemGO = (Transform)displayGems.transform.Find( name );
+            gemGO = displayGems.transform.Find( name );
             if ( gemGO != null )
             {
                 GemClass gClass = GetGemClass( gemGO.gameObject );                
@@ -3725,7 +3705,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         if ( r13c6 != 0 )
         {
             name = "r13c6";
-            gemGO = (Transform)displayGems.transform.Find( name );
+            gemGO = displayGems.transform.Find( name );
             if ( gemGO != null )
             {
                 GemClass gClass = GetGemClass( gemGO.gameObject );                
@@ -3741,8 +3721,7 @@ public class MayanTreasureTutorial : MonoBehaviour
         RepeatingHints( true );
         
         int id = UnityEngine.Random.Range(1, spGems.Length);        
-        Sprite s = GetGemSpriteByName( Treasure.GetTreasureObjectById( id ).name );        
-        panelTop.SetGem( s );        
+        panelTop.SetGem( GetGemSpriteByName( Treasure.GetTreasureObjectById( id ).name ) );        
         
         maxGemsCollectedTotal = 1;
         maxGemsCollected = 1;
@@ -3771,7 +3750,7 @@ public class MayanTreasureTutorial : MonoBehaviour
                 int type = data[i,j];
                 string name = LevelsHelp.grid[i,j];
                 
-                Transform gemGO = (Transform)displayGems.transform.Find( name );
+                Transform gemGO = displayGems.transform.Find( name );
                 
                 if ( gemGO == null)
                     break;                
@@ -4047,14 +4026,10 @@ public class MayanTreasureTutorial : MonoBehaviour
     }    
     bool IsHelpMode()
     {                
-        bool r = false;
-
         if ( GameSets.Instance.isForceHelp )
             return true;
 
-        r = UserData.Instance.showHelp;
-        
-        return r;
+        return UserData.Instance.showHelp;
     }
 
     public void OnWin()
@@ -4098,5 +4073,5 @@ public class MayanTreasureTutorial : MonoBehaviour
         adsController.isLoading = false;
         adsController.LoadDefaultVideoPictureAds(true);
     }    
-    #endregion LLLD
+    #endregion
 }

@@ -185,9 +185,8 @@ public class PanelMarket : MonoBehaviour {
 	
 	private void OnEventError(string error) {
 		panelAlert.Hide();
-		var message = error;
 		panelAlert.title.text = Lang.Translate(Lang.Attention);
-		panelAlert.SetMessage(message, true);
+		panelAlert.SetMessage(error, true);
 	}
 	
 	private void OnEventProductListRequestFailed(string error) {
@@ -236,8 +235,7 @@ public class PanelMarket : MonoBehaviour {
 	
 	private void OnRestoreTransactionsFailedEvent(string error) {
 		panelAlert.Hide();
-		var message = error;
-		panelAlert.SetMessage(message, true);
+		panelAlert.SetMessage(error, true);
 	}
 	
 	private void OnRestoreTransactionsFinishedEvent() {
@@ -255,8 +253,7 @@ public class PanelMarket : MonoBehaviour {
 		marketCoinPack3.messageConnection.text = messageClear;
 		for(int i = 0; i < storeKitProductList.Count; i++) {
 			StoreKitProduct product = storeKitProductList[i];
-			string productIdentifier = product.productIdentifier;
-			switch(productIdentifier) {
+			switch(product.productIdentifier) {
 				case "mtc1k":
 					SetCoinPack1(product);
 					break;
@@ -657,9 +654,8 @@ public class PanelMarket : MonoBehaviour {
 		ticks = long.Parse(lastedTicks);
 		viewDateTime = viewDateTime.AddTicks(ticks);
 		viewDateTime = viewDateTime.AddDays(1);
-		long viewTicks = viewDateTime.Ticks;
 		
-		return viewTicks <= now;
+		return viewDateTime.Ticks <= now;
 	}
 	
 	void OnEnable() {

@@ -46,9 +46,7 @@ public class PanelTimeIsUp : MonoBehaviour {
 	}
 
 	private void SetTimer(){
-		string front   = string.Empty;
-		string mim	   = time.ToString();
-		this.counter.text = front + mim ;
+		this.counter.text = time.ToString();
 	}
 
 	private void CountDown ( ){

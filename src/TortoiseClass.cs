@@ -126,7 +126,6 @@ public class TortoiseClass : MonoBehaviour {
 		float angle;
 		
 		Cathetus = finalPoint.x - this.transform.position.x; 
-		Cathetus = finalPoint.x - this.transform.position.x; 
 		Hypotenuse = finalPoint.y - this.transform.position.y ;
 		
 		arc = Mathf.Atan( Hypotenuse / Cathetus);

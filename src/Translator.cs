@@ -131,7 +131,6 @@ public class Translator : MonoBehaviour {
 
     public string GetStatusStringDefault()
     {
-        string s = (DEFAULT != string.Empty ? "Ready" : "None"); 
-        return s;
+        return (DEFAULT != string.Empty ? "Ready" : "None");
     }
 }
