@@ -16,9 +16,9 @@ public class InAppIOSCodes {
 	};
 	
 	public static int GetDataByProductStoreId ( string pid ){
-        if (pid == PACK_1K) return 1000;
-        if (pid == PACK_3K) return 3000;
-        if (pid == PACK_5K) return 5000;
+        if (pid == PACK_1K) return GameData.COINS_PACK1;
+        if (pid == PACK_3K) return GameData.COINS_PACK2;
+        if (pid == PACK_5K) return GameData.COINS_PACK3;
         if (pid == PACK_STARTER) return 1;
         if (pid == PACK_GOLDEN) return 1;
 

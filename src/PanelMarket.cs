@@ -109,7 +109,7 @@ public class PanelMarket : MonoBehaviour {
 		string description = string.Empty;
 		
 		//Init descriptions buy
-		description = string.Format(Lang.Translate(Lang.StarterPackDescription), "5000", "100", "8", "40");
+		description = string.Format(Lang.Translate(Lang.StarterPackDescription), GameData.STARTER_PACK_COINS, "100", "8", "40");
 		marketStarterPack.ShowDescription(description);
 		
 		marketTurtleGolden.valueList.Clear();

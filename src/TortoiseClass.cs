@@ -129,7 +129,7 @@ public class TortoiseClass : MonoBehaviour {
 		Hypotenuse = finalPoint.y - this.transform.position.y ;
 		
 		arc = Mathf.Atan( Hypotenuse / Cathetus);
-		angle = (arc / 3.1415927f);
+		angle = (arc / Mathf.PI);
 		
 		if(Cathetus < 0){ 
 			angle = (angle + 0.4979962f) * -1;

@@ -188,6 +188,8 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float PI = (float)Math.PI;
+
         public static float Atan(float f) => (float)Math.Atan(f);
 
         public static int Max(int a, int b) => Math.Max(a, b);
